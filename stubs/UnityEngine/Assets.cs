@@ -1,0 +1,163 @@
+// Stand-in for Unity's art, sound, rendering and camera types, written for the console host. Art
+// is a blank placeholder: sprites and textures loaded from Resources are unreadable, as shipped art
+// is; AudioSource prints what it plays.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+		public int width { get; protected set; }
+		public int height { get; protected set; }
+	}
+
+	public class Texture2D : Texture
+	{
+		Color[] pixels;
+		Texture2D() { width = 64; height = 64; }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+		public bool isReadable { get { return pixels != null; } }
+		public Color GetPixel(int x, int y)
+		{
+			if (pixels == null) throw new UnityException("Texture '" + name + "' is not readable, the texture memory can not be accessed from scripts.");
+			x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
+			return pixels[y * width + x];
+		}
+		public void SetPixel(int x, int y, Color c) { GetPixel(x, y); pixels[y * width + x] = c; }
+		public void Apply() { }
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect textureRect { get; private set; }
+		public Rect rect { get { return textureRect; } }
+		public Vector4 border { get; private set; }
+		public Vector2 pivot { get; private set; }
+		internal static Sprite Blank(string path)
+		{
+			Texture2D t = (Texture2D)Resources.Load(path, typeof(Texture2D));
+			return new Sprite { texture = t, textureRect = new Rect(0, 0, t.width, t.height), pivot = new Vector2(t.width / 2f, t.height / 2f) };
+		}
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f, uint extrude = 0, int meshType = 0, Vector4 border = default(Vector4))
+		{
+			return new Sprite { texture = texture, textureRect = rect, pivot = pivot, border = border, name = texture.name };
+		}
+	}
+
+	public class AudioClip : Object
+	{
+		public float length = 1f;
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Material : Object
+	{
+		public Color color = Color.white;
+		public Texture mainTexture;
+		public Shader shader;
+		Material() { }
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
+		public void SetColor(string property, Color c) { color = c; }
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material;
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
+		/// <summary>A unit mesh: the object's world position, sized by its scale.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				return new Bounds(transform.position, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			}
+		}
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class LineRenderer : Renderer
+	{
+		public List<Vector3> points = new List<Vector3>();
+		public bool useWorldSpace = true;
+		public float startWidth, endWidth;
+		public Color startColor = Color.white, endColor = Color.white;
+		public int positionCount
+		{
+			get { return points.Count; }
+			set { while (points.Count < value) points.Add(Vector3.zero); if (points.Count > value) points.RemoveRange(value, points.Count - value); }
+		}
+		public void SetVertexCount(int count) { positionCount = count; }
+		public void SetPosition(int index, Vector3 p) { points[index] = p; }
+		public Vector3 GetPosition(int index) { return points[index]; }
+		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		internal override Component CloneFor(GameObject owner)
+		{
+			LineRenderer c = (LineRenderer)base.CloneFor(owner);
+			c.points = new List<Vector3>(points);
+			return c;
+		}
+	}
+
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60f;
+		/// <summary>The camera rendering now: the stand-in renders with the first active camera.</summary>
+		public static Camera current
+		{
+			get
+			{
+				foreach (GameObject g in Engine.AllActive())
+				{
+					Camera c = g.GetComponent<Camera>();
+					if (c != null && c.enabled) return c;
+				}
+				return null;
+			}
+		}
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject g in Engine.AllActive())
+					if (g.tag == "MainCamera" && g.GetComponent<Camera>() != null) return g.GetComponent<Camera>();
+				return current;
+			}
+		}
+	}
+
+	public class Light : Behaviour
+	{
+		public float intensity = 1f;
+		public Color color = Color.white;
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public bool loop, playOnAwake, mute;
+		public float volume = 1f;
+		public bool isPlaying { get; private set; }
+		void Awake() { if (playOnAwake && clip != null) Play(); }
+		public void Play()
+		{
+			isPlaying = true;
+			Engine.Write("[sound] " + (clip == null ? "(no clip)" : clip.name) + (loop ? " (loop)" : ""));
+		}
+		public void PlayOneShot(AudioClip c) { Engine.Write("[sound] " + (c == null ? "(no clip)" : c.name)); }
+		public void PlayOneShot(AudioClip c, float volume) { PlayOneShot(c); }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+	}
+}
