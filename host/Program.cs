@@ -44,6 +44,10 @@ namespace Host
 			SerialJava.Reset();
 			Scenes.Menu.Register();
 			Scenes.Environment.Register();
+			Scenes.Practice.Register();
+			Scenes.Target.Register();
+			Scenes.Match.Register();
+			Scenes.Widgets.Register();
 			Engine.LoadScene("Boot", false);
 			Engine.Run(0.1f);
 		}

@@ -20,6 +20,10 @@ namespace Scenes
 			Objs(@"Sun
 Firework
 Waterfall");
+			Practice.World();
+			Target.World();
+			Match.World();
+			Widgets.World();
 		}
 	}
 }

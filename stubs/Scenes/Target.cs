@@ -1,0 +1,18 @@
+// Stand-in scenes and prefabs for the Target job, written for the console host.
+using UnityEngine;
+using static Scenes.Kit;
+
+namespace Scenes
+{
+	public static class Target
+	{
+		public static void Register()
+		{
+		}
+
+		/// <summary>This job's objects in the environment scene.</summary>
+		public static void World()
+		{
+		}
+	}
+}
