@@ -33,7 +33,7 @@ namespace Scenes
 		static Transform Root(string name)
 		{
 			foreach (GameObject g in Engine.AllObjects())
-				if (g.transform.parent == null && g.name == name) return g.transform;
+				if (g.transform.parent == null && g.name == name && g.template == Engine.buildingTemplate) return g.transform;
 			return null;
 		}
 		public static T Add<T>(string path) where T : Component { return Obj(path, typeof(T)).GetComponent<T>(); }
