@@ -17,6 +17,13 @@ namespace Scenes
 			BoxCollider green = Add<BoxCollider>("21_TERRAIN/Green");
 			green.size = new Vector3(60f, 1f, 60f);
 			green.center = new Vector3(0f, -0.5f, 0f);
+			// The cup sits at the green's centre, under the green so that it turns with it.
+			Obj("21_TERRAIN/Green/02_HOLE_CUP");
+			BoxCollider cup = Add<BoxCollider>("21_TERRAIN/Green/02_HOLE_CUP/HOLE_CUP_IN_TRIGGER");
+			cup.isTrigger = true;
+			cup.size = new Vector3(0.1f, 0.1f, 0.1f);
+			cup.center = new Vector3(0f, -0.03f, 0f);
+			cup.gameObject.layer = 2;
 			Objs(@"Sun
 Firework
 Waterfall");
