@@ -257,7 +257,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in ty.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (script && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					f.SetValue(dst, Remap(f.GetValue(src), map, script));
+					f.SetValue(dst, Remap(f.GetValue(script ? src : dst), map, script));
 				}
 		}
 		static object Remap(object v, Dictionary<Object, Object> map, bool deep)
