@@ -8,6 +8,9 @@ namespace Scenes
 	{
 		public static void Register()
 		{
+			Engine.RegisterPrefab("Prefab/Grid", () => Obj("Grid", typeof(GridController)));
+			// The downhill marker's mesh; GridController adds the GridWave itself.
+			Engine.RegisterPrefab("Prefab/GridWave", () => Obj("GridWave", typeof(MeshRenderer)));
 		}
 
 		/// <summary>This job's objects in the environment scene.</summary>

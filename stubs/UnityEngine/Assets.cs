@@ -88,7 +88,8 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		public List<Vector3> points = new List<Vector3>();
+		// A new line has two positions, as in Unity.
+		public List<Vector3> points = new List<Vector3> { Vector3.zero, Vector3.forward };
 		public bool useWorldSpace = true;
 		public float startWidth, endWidth;
 		public Color startColor = Color.white, endColor = Color.white;
