@@ -188,7 +188,6 @@ public class TargetSetupManager2 : MonoBehaviour
         optCharge      = GameObject.Find("/Canvas/popup back/option background/option button charge info");
         optChargeText  = GameObject.Find("/Canvas/popup back/option background/option button charge info/option button charge info Text").GetComponent<Text>();
         optPwd         = GameObject.Find("/Canvas/popup back/option background/option button password Set info");
-        optPwd.SetActive(false);
 
         optCal         = GameObject.Find("/Canvas/popup back/option background/option button calculate info");
         optCalText     = GameObject.Find("/Canvas/popup back/option background/option button calculate info/Text").GetComponent<Text>();
@@ -198,6 +197,7 @@ public class TargetSetupManager2 : MonoBehaviour
         pwdText2.Add(GameObject.Find("/Canvas/popup back/option background/option button password Set info/password info Text 02").GetComponent<Text>());
         pwdText2.Add(GameObject.Find("/Canvas/popup back/option background/option button password Set info/password info Text 03").GetComponent<Text>());
         pwdText2.Add(GameObject.Find("/Canvas/popup back/option background/option button password Set info/password info Text 04").GetComponent<Text>());
+        optPwd.SetActive(false);
         popupSave      = GameObject.Find("/Canvas/popup back/option background/exit bar yes");
         popupPwd       = GameObject.Find("/Canvas/popup back/password popup");
 

@@ -386,6 +386,7 @@ namespace UnityEngine
 
 		public static void Step()
 		{
+			EndOfFrame();
 			frameCount++;
 			time = frameCount * (double)FrameTime;
 			Input.BeginFrame();
@@ -407,13 +408,19 @@ namespace UnityEngine
 			foreach (KeyValuePair<double, Action> t in timers.ToArray())
 				if (time >= t.Key) { timers.Remove(t); t.Value(); }
 			Each(ActiveScripts(), "LateUpdate");
+			EndOfFrame();
+			Input.EndFrame();
+		}
+		/// <summary>Destroys and loads asked for during the frame; also run before the next frame
+		/// for those a host call asked for, as a press handled in a frame's Update is in Unity.</summary>
+		static void EndOfFrame()
+		{
 			Object[] dq = destroyQueue.ToArray();
 			destroyQueue.Clear();
 			foreach (Object o in dq) DestroyNow(o);
 			KeyValuePair<string, bool>[] lq = loadQueue.ToArray();
 			loadQueue.Clear();
 			foreach (KeyValuePair<string, bool> l in lq) LoadScene(l.Key, l.Value);
-			Input.EndFrame();
 		}
 
 		/// <summary>Runs the game for that much game time.</summary>
