@@ -14,7 +14,7 @@ namespace Scenes
 
 		static void Build()
 		{
-			BoxCollider green = Add<BoxCollider>("21_TERRAIN/Green");
+			MeshCollider green = Add<MeshCollider>("21_TERRAIN/Green");
 			green.size = new Vector3(60f, 1f, 60f);
 			green.center = new Vector3(0f, -0.5f, 0f);
 			// The cup sits at the green's centre, under the green so that it turns with it.

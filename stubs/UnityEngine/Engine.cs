@@ -256,7 +256,7 @@ namespace UnityEngine
 			for (Type ty = src.GetType(); ty != typeof(Component) && ty != null; ty = ty.BaseType)
 				foreach (FieldInfo f in ty.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (script && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (f.IsInitOnly || (script && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 					f.SetValue(dst, Remap(f.GetValue(src), map, script));
 				}
 		}
