@@ -125,10 +125,8 @@ namespace Host
 			Vector2 point = g.transform.position + new Vector3(dx, dy, 0);
 			foreach (ICanvasRaycastFilter f in g.GetComponents<ICanvasRaycastFilter>())
 				if (!f.IsRaycastLocationValid(point, null)) return "press blocked";
-			PointerEventData data = new PointerEventData(null) { position = point };
+			PointerEventData data = new PointerEventData { position = point };
 			foreach (IPointerDownHandler h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-			Button b = g.GetComponent<Button>();
-			if (b != null && b.interactable) b.onClick.Invoke();
 			return null;
 		}
 

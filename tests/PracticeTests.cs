@@ -30,7 +30,7 @@ public class PracticeTests
 		BallCtrl ball = g.Script<BallCtrl>();
 		Assert.Equal(5f, ball.GetHoleDistance(), 2);
 		RaycastHit hit;
-		Assert.True(Physics.Raycast(ball.transform.position, Vector3.down, out hit));
+		Assert.True(Physics.Raycast(ball.transform.position, Vector3.down, out hit, Mathf.Infinity));
 		Assert.Equal("Green", hit.collider.name);
 		Assert.Equal(0.0214f, hit.distance, 3);
 		Assert.True(g.Logged("[sound] Sound/BG_Bird (loop)"));
@@ -127,7 +127,7 @@ public class PracticeTests
 		Press(g, "Btn_lie_reset", 1);
 		Assert.Equal("0.00(0.0)", g.Text("/Canvas/slope Bar/Text 02"));
 		Assert.Equal("5.0m", g.Text("/Canvas/slope Bar/Text 03"));
-		Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, green.rotation), 3);
+		Assert.Equal(Quaternion.identity, green.rotation);
 		Assert.False(g.Active("GridRenderer(Clone)"));
 		g.NoErrors();
 	}

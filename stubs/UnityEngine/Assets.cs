@@ -17,7 +17,6 @@ namespace UnityEngine
 		Color[] pixels;
 		Texture2D() { width = 64; height = 64; }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
-		public bool isReadable { get { return pixels != null; } }
 		public Color GetPixel(int x, int y)
 		{
 			if (pixels == null) throw new UnityException("Texture '" + name + "' is not readable, the texture memory can not be accessed from scripts.");
@@ -25,7 +24,6 @@ namespace UnityEngine
 			return pixels[y * width + x];
 		}
 		public void SetPixel(int x, int y, Color c) { GetPixel(x, y); pixels[y * width + x] = c; }
-		public void Apply() { }
 	}
 
 	public class Sprite : Object
@@ -51,28 +49,12 @@ namespace UnityEngine
 		public float length = 1f;
 	}
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
-
-	public class Material : Object
-	{
-		public Color color = Color.white;
-		public Texture mainTexture;
-		public Shader shader;
-		Material() { }
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
-		public void SetColor(string property, Color c) { color = c; }
-	}
+	public class Material : Object { }
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public Material material;
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
 		/// <summary>A unit mesh: the object's world position, sized by its scale.</summary>
 		public Bounds bounds
 		{
@@ -91,8 +73,6 @@ namespace UnityEngine
 		// A new line has two positions, as in Unity.
 		public List<Vector3> points = new List<Vector3> { Vector3.zero, Vector3.forward };
 		public bool useWorldSpace = true;
-		public float startWidth, endWidth;
-		public Color startColor = Color.white, endColor = Color.white;
 		public int positionCount
 		{
 			get { return points.Count; }
@@ -100,9 +80,8 @@ namespace UnityEngine
 		}
 		public void SetVertexCount(int count) { positionCount = count; }
 		public void SetPosition(int index, Vector3 p) { points[index] = p; }
-		public Vector3 GetPosition(int index) { return points[index]; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		public void SetWidth(float start, float end) { }
+		public void SetColors(Color start, Color end) { }
 		internal override Component CloneFor(GameObject owner)
 		{
 			LineRenderer c = (LineRenderer)base.CloneFor(owner);
@@ -113,7 +92,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f;
 		/// <summary>The camera rendering now: the stand-in renders with the first active camera.</summary>
 		public static Camera current
 		{
@@ -127,38 +105,18 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject g in Engine.AllActive())
-					if (g.tag == "MainCamera" && g.GetComponent<Camera>() != null) return g.GetComponent<Camera>();
-				return current;
-			}
-		}
-	}
-
-	public class Light : Behaviour
-	{
-		public float intensity = 1f;
-		public Color color = Color.white;
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop, playOnAwake, mute;
-		public float volume = 1f;
-		public bool isPlaying { get; private set; }
-		void Awake() { if (playOnAwake && clip != null) Play(); }
+		public bool loop;
 		public void Play()
 		{
-			isPlaying = true;
 			Engine.Write("[sound] " + (clip == null ? "(no clip)" : clip.name) + (loop ? " (loop)" : ""));
 		}
 		public void PlayOneShot(AudioClip c) { Engine.Write("[sound] " + (c == null ? "(no clip)" : c.name)); }
 		public void PlayOneShot(AudioClip c, float volume) { PlayOneShot(c); }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Stop() { }
 	}
 }

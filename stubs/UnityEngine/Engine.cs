@@ -21,7 +21,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<double, Action>> timers = new List<KeyValuePair<double, Action>>();
-		static readonly List<KeyValuePair<MonoBehaviour, string>> invokeNames = new List<KeyValuePair<MonoBehaviour, string>>();
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<KeyValuePair<string, bool>> loadQueue = new List<KeyValuePair<string, bool>>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -37,7 +36,7 @@ namespace UnityEngine
 		/// <summary>A fresh world: no objects, no scenes, time 0.</summary>
 		public static void Reset()
 		{
-			roots.Clear(); pendingAwake.Clear(); coroutines.Clear(); timers.Clear(); invokeNames.Clear();
+			roots.Clear(); pendingAwake.Clear(); coroutines.Clear(); timers.Clear();
 			destroyQueue.Clear(); loadQueue.Clear(); scenes.Clear(); prefabBuilders.Clear(); assets.Clear();
 			Lines.Clear(); Errors.Clear();
 			time = 0; frameCount = 0; suspend = 0; buildingTemplate = false;
@@ -226,7 +225,7 @@ namespace UnityEngine
 			map[s] = t;
 			t.lp = s.lp; t.lr = s.lr; t.ls = s.ls;
 			RectTransform rt = t as RectTransform, rs = s as RectTransform;
-			if (rt != null) { rt.sizeDelta = rs.sizeDelta; rt.pivot = rs.pivot; rt.anchorMin = rs.anchorMin; rt.anchorMax = rs.anchorMax; }
+			if (rt != null) { rt.sizeDelta = rs.sizeDelta; rt.pivot = rs.pivot; }
 			foreach (Component c in src.components)
 			{
 				if (c is Transform) continue;
@@ -256,7 +255,7 @@ namespace UnityEngine
 			for (Type ty = src.GetType(); ty != typeof(Component) && ty != null; ty = ty.BaseType)
 				foreach (FieldInfo f in ty.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (script && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (script && !f.IsPublic) continue;
 					f.SetValue(dst, Remap(f.GetValue(script ? src : dst), map, script));
 				}
 		}
@@ -347,21 +346,7 @@ namespace UnityEngine
 		}
 		internal static void Invoke(MonoBehaviour owner, string name, float t)
 		{
-			KeyValuePair<MonoBehaviour, string> key = new KeyValuePair<MonoBehaviour, string>(owner, name);
-			invokeNames.Add(key);
-			timers.Add(new KeyValuePair<double, Action>(time + t - 1e-4, () =>
-			{
-				if (!invokeNames.Remove(key)) return;
-				if (!owner.destroyed) CallMethod(owner, name, null);
-			}));
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string name)
-		{
-			invokeNames.RemoveAll(k => k.Key == owner && (name == null || k.Value == name));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return invokeNames.Any(k => k.Key == owner && k.Value == name);
+			timers.Add(new KeyValuePair<double, Action>(time + t - 1e-4, () => { if (!owner.destroyed) CallMethod(owner, name, null); }));
 		}
 
 		// ---- the frame ----
@@ -407,7 +392,6 @@ namespace UnityEngine
 			}
 			foreach (KeyValuePair<double, Action> t in timers.ToArray())
 				if (time >= t.Key) { timers.Remove(t); t.Value(); }
-			Each(ActiveScripts(), "LateUpdate");
 			EndOfFrame();
 			Input.EndFrame();
 		}
@@ -442,11 +426,7 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.FrameTime; } }
 		public static float fixedDeltaTime { get { return Engine.FrameTime; } }
 		public static float time { get { return (float)Engine.time; } }
-		public static int frameCount { get { return Engine.frameCount; } }
-		public static float timeScale = 1f;
 	}
-
-	public enum KeyCode { None, Space, Return, Escape, A, S, Alpha1, Alpha2 }
 
 	public static class Input
 	{
@@ -457,21 +437,12 @@ namespace UnityEngine
 		internal static void BeginFrame() { now = pending; pending = new HashSet<string>(); }
 		internal static void EndFrame() { now.Clear(); }
 		public static bool GetKeyDown(string key) { return now.Contains(key.ToLowerInvariant()); }
-		public static bool GetKeyDown(KeyCode key)
-		{
-			string k = key.ToString().ToLowerInvariant();
-			return now.Contains(k.StartsWith("alpha") ? k.Substring(5) : k);
-		}
-		public static bool GetKey(string key) { return GetKeyDown(key); }
 		public static bool GetMouseButtonDown(int button) { return now.Contains("mouse" + button); }
-		public static bool GetMouseButton(int button) { return GetMouseButtonDown(button); }
-		public static Vector3 mousePosition = Vector3.zero;
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Write(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Engine.Write("Warning: " + message); }
 		public static void LogError(object message)
 		{
 			Engine.Errors.Add(message == null ? "Null" : message.ToString());
@@ -482,8 +453,6 @@ namespace UnityEngine
 			string where = e.StackTrace == null ? "" : e.StackTrace.Split('\n')[0].Trim();
 			LogError(e.GetType().Name + ": " + e.Message + " " + where);
 		}
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 	}
 
 	public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxEditor, WindowsPlayer, LinuxPlayer, Android, IPhonePlayer }
@@ -497,10 +466,8 @@ namespace UnityEngine
 			get { return dataPath; }
 			set { dataPath = value; Directory.CreateDirectory(value); PlayerPrefs.Reload(); }
 		}
-		public static bool isEditor { get { return platform.ToString().EndsWith("Editor"); } }
 		public static void LoadLevel(string name) { Engine.QueueLoad(name, false); }
 		public static void LoadLevelAdditive(string name) { Engine.QueueLoad(name, true); }
-		public static void Quit() { Engine.Write("Application.Quit"); }
 	}
 
 	/// <summary>Kept in a file under Application.persistentDataPath.</summary>
@@ -531,9 +498,6 @@ namespace UnityEngine
 			File.WriteAllLines(FileName, values.Select(kv => kv.Key + "\t" + kv.Value));
 		}
 		static string Get(string key) { string v; return Values.TryGetValue(key, out v) ? v : null; }
-		public static bool HasKey(string key) { return Get(key) != null; }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Set("", null); }
-		public static void Save() { }
 		public static int GetInt(string key, int d = 0) { int v; return int.TryParse(Get(key), out v) ? v : d; }
 		public static void SetInt(string key, int v) { Set(key, v.ToString()); }
 		public static float GetFloat(string key, float d = 0) { float v; return float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : d; }

@@ -8,21 +8,15 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
+	public enum ForceMode { Impulse, VelocityChange }
 	[Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16,
-		FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-	}
+	public enum RigidbodyConstraints { None = 0, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeAll = 126 }
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
+		public Vector3 point;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct Ray
@@ -31,19 +25,10 @@ namespace UnityEngine
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 
-	public struct ContactPoint
-	{
-		public Vector3 point, normal;
-	}
-
 	public class Collision
 	{
 		public Collider collider;
-		public ContactPoint[] contacts;
-		public Vector3 relativeVelocity;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public class Collider : Component
@@ -55,7 +40,6 @@ namespace UnityEngine
 		internal virtual bool Contains(Vector3 p) { return false; }
 		/// <summary>Nearest surface point to p and the outward normal there.</summary>
 		internal virtual Vector3 Closest(Vector3 p, out Vector3 normal, out bool inside) { normal = Vector3.up; inside = false; return p; }
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
 	/// <summary>Shared by BoxCollider and MeshCollider (a mesh is taken as its box).</summary>
@@ -112,7 +96,7 @@ namespace UnityEngine
 			normal = transform.rotation * ln;
 			return transform.TransformPoint(center) + transform.rotation * c;
 		}
-		public override Bounds bounds
+		public Bounds bounds
 		{
 			get
 			{
@@ -157,50 +141,37 @@ namespace UnityEngine
 			normal = d == Vector3.zero ? Vector3.up : d.normalized;
 			return WorldCenter + normal * WorldRadius;
 		}
-		public override Bounds bounds { get { float r = WorldRadius * 2; return new Bounds(WorldCenter, new Vector3(r, r, r)); } }
 	}
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
-		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
-		public bool useGravity = true, isKinematic;
+		public Vector3 velocity;
+		public float angularDrag = 0.05f, maxAngularVelocity = 7f;
 		public RigidbodyConstraints constraints;
 		bool sleeping;
 		internal readonly HashSet<Collider> touching = new HashSet<Collider>(), inside = new HashSet<Collider>();
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+		public void Sleep() { sleeping = true; velocity = Vector3.zero; }
 		public void WakeUp() { sleeping = false; }
 		public bool IsSleeping() { return sleeping; }
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode)
+		/// <summary>Impulse and VelocityChange alike, with a mass of 1.</summary>
+		public void AddRelativeForce(Vector3 f, ForceMode mode)
 		{
 			sleeping = false;
-			float m = mode == ForceMode.Impulse || mode == ForceMode.Force ? mass : 1f;
-			float dt = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1f;
-			velocity += f / m * dt;
+			velocity += transform.rotation * f;
 		}
-		public void AddRelativeForce(Vector3 f) { AddRelativeForce(f, ForceMode.Force); }
-		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.rotation * f, mode); }
-		internal bool Frozen { get { return (constraints & RigidbodyConstraints.FreezePosition) == RigidbodyConstraints.FreezePosition; } }
-		internal override Component CloneFor(GameObject owner) { return new Rigidbody { gameObject = owner, mass = mass, drag = drag, angularDrag = angularDrag, maxAngularVelocity = maxAngularVelocity, useGravity = useGravity, isKinematic = isKinematic, constraints = constraints }; }
+		internal bool Frozen { get { return constraints == RigidbodyConstraints.FreezeAll; } }
+		internal override Component CloneFor(GameObject owner) { return new Rigidbody { gameObject = owner, angularDrag = angularDrag, maxAngularVelocity = maxAngularVelocity, constraints = constraints }; }
 	}
 
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-		public const int DefaultRaycastLayers = ~4;
 		static readonly HashSet<int> ignored = new HashSet<int>();
 		const float Skin = 0.001f;
 
 		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); ignored.Clear(); }
-		public static void IgnoreLayerCollision(int a, int b) { IgnoreLayerCollision(a, b, true); }
-		public static void IgnoreLayerCollision(int a, int b, bool ignore)
-		{
-			int k = Math.Min(a, b) * 32 + Math.Max(a, b);
-			if (ignore) ignored.Add(k); else ignored.Remove(k);
-		}
-		public static bool GetIgnoreLayerCollision(int a, int b) { return ignored.Contains(Math.Min(a, b) * 32 + Math.Max(a, b)); }
+		public static void IgnoreLayerCollision(int a, int b) { ignored.Add(Math.Min(a, b) * 32 + Math.Max(a, b)); }
+		static bool Ignored(int a, int b) { return ignored.Contains(Math.Min(a, b) * 32 + Math.Max(a, b)); }
 
 		static List<Collider> Colliders()
 		{
@@ -211,13 +182,10 @@ namespace UnityEngine
 			return l;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(origin, direction, out h, Mathf.Infinity); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { RaycastHit h; return Raycast(origin, direction, out h, maxDistance); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray.origin, ray.direction, out hit, maxDistance); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(origin, direction, out hit, Mathf.Infinity); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { return Raycast(origin, direction, out hit, maxDistance, DefaultRaycastLayers); }
-		/// <summary>The nearest hit; a collider that contains the ray's start is ignored.</summary>
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
+		/// <summary>The nearest hit, but not on the Ignore Raycast layer (2); a collider that contains
+		/// the ray's start is ignored.</summary>
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
 		{
 			hit = new RaycastHit();
 			Vector3 d = direction.normalized;
@@ -225,12 +193,12 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Collider c in Colliders())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.Contains(origin)) continue;
+				if (c.gameObject.layer == 2 || c.Contains(origin)) continue;
 				float t; Vector3 n;
 				if (c.Ray(origin, d, out t, out n) && t <= best)
 				{
 					best = t; found = true;
-					hit = new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c };
+					hit = new RaycastHit { point = origin + d * t, distance = t, collider = c };
 				}
 			}
 			return found;
@@ -244,7 +212,7 @@ namespace UnityEngine
 			{
 				Rigidbody rb = g.GetComponent<Rigidbody>();
 				SphereCollider sc = g.GetComponent<SphereCollider>();
-				if (rb == null || sc == null || rb.isKinematic) continue;
+				if (rb == null || sc == null) continue;
 				if (colliders == null) colliders = Colliders();
 				if (!rb.IsSleeping() && !rb.Frozen) Move(rb, sc, colliders, dt);
 				Messages(rb, sc, colliders);
@@ -253,13 +221,13 @@ namespace UnityEngine
 
 		static bool Solid(Rigidbody rb, Collider c)
 		{
-			return !c.isTrigger && !GetIgnoreLayerCollision(rb.gameObject.layer, c.gameObject.layer);
+			return !c.isTrigger && !Ignored(rb.gameObject.layer, c.gameObject.layer);
 		}
 
 		static void Move(Rigidbody rb, SphereCollider sc, List<Collider> colliders, float dt)
 		{
 			float r = sc.WorldRadius;
-			if (rb.useGravity) rb.velocity += gravity * dt;
+			rb.velocity += gravity * dt;
 			Vector3 p = rb.transform.position;
 			int steps = Math.Max(1, (int)Math.Ceiling(rb.velocity.magnitude * dt / (r * 0.5f)));
 			steps = Math.Min(steps, 200);
@@ -290,7 +258,6 @@ namespace UnityEngine
 				if (along.magnitude > cap) along = along.normalized * cap;
 				rb.velocity = along + n * Vector3.Dot(rb.velocity, n);
 			}
-			rb.velocity *= Mathf.Max(0f, 1f - dt * rb.drag);
 			rb.transform.position = p;
 		}
 
@@ -309,17 +276,11 @@ namespace UnityEngine
 			}
 			GameObject me = rb.gameObject;
 			foreach (Collider c in touchNow)
-			{
-				Collision col = new Collision { collider = c, relativeVelocity = rb.velocity, contacts = new[] { new ContactPoint { point = p, normal = Vector3.up } } };
-				Send(me, rb.touching.Contains(c) ? "OnCollisionStay" : "OnCollisionEnter", col);
-			}
+				if (rb.touching.Contains(c)) Send(me, "OnCollisionStay", new Collision { collider = c });
 			foreach (Collider c in rb.touching.ToArray())
-				if (!touchNow.Contains(c))
-					Send(me, "OnCollisionExit", new Collision { collider = c, relativeVelocity = rb.velocity, contacts = new ContactPoint[0] });
+				if (!touchNow.Contains(c)) Send(me, "OnCollisionExit", new Collision { collider = c });
 			foreach (Collider c in inNow)
-				if (!rb.inside.Contains(c)) { Send(me, "OnTriggerEnter", c); Send(c.gameObject, "OnTriggerEnter", sc); }
-			foreach (Collider c in rb.inside.ToArray())
-				if (!inNow.Contains(c)) Send(me, "OnTriggerExit", c);
+				if (!rb.inside.Contains(c)) Send(me, "OnTriggerEnter", c);
 			rb.touching.Clear(); rb.touching.UnionWith(touchNow);
 			rb.inside.Clear(); rb.inside.UnionWith(inNow);
 		}
