@@ -170,8 +170,8 @@ GameOver/Game over = m_Game_over");
 			cupIn.isTrigger = true;
 			cupIn.size = new Vector3(0.108f, 0.01f, 0.108f);
 			cupIn.center = new Vector3(0f, -0.004f, 0f);
-			// The green's border: a 2 m frame around the 60 m green, level with it.
-			GameObject border = Obj("21_TERRAIN/Green_BK");
+			// The green's border: a 2 m frame around the 60 m green, level with it and on its pivot.
+			GameObject border = At("21_TERRAIN/Green_BK", 0f, 0f, 10f);
 			for (int i = 0; i < 4; i++)
 			{
 				BoxCollider b = border.AddComponent<BoxCollider>();
