@@ -157,7 +157,7 @@ public class BallCtrl : MonoBehaviour {
 				{
 					v  = rb.velocity.x;
 				}else{
-					v  = rb.velocity.z;
+					v  = Vector3.Dot(rb.velocity, _hole_up.position - startPosition);
 				}
 
 				if(bGreen){
@@ -291,8 +291,9 @@ public class BallCtrl : MonoBehaviour {
                 if (bBreakTime)
                 {
 
-                    // A negative product means the axis velocity changed sign, so the ball
-                    // reversed direction; the first reversal cuts the spin budget to 30%.
+                    // A negative product means the velocity along the line to the hole changed
+                    // sign, so the ball reversed direction; the first reversal cuts the spin
+                    // budget to 30%.
                     float velocityClac = oldVelocity * v;
 
                     if (!bVelocityGap && velocityClac < 0.0f)
@@ -709,7 +710,7 @@ public class BallCtrl : MonoBehaviour {
         }
         else
         {
-            oldVelocity = rb.velocity.z;
+            oldVelocity = Vector3.Dot(rb.velocity, _hole_up.position - startPosition);
         }
 		
 	}

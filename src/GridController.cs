@@ -277,6 +277,7 @@ public class GridController : MonoBehaviour
         ballgride.transform.position = new Vector3(startGridPos.x, startGridPos.y, startGridPos.z);
 
         Vector3 dir = endGridPos - startGridPos;
+        dir.y = 0;
         Vector3 horizon = Vector3.Cross(dir, Vector3.up);
 
         float yangle = Vector3.Angle(Vector3.forward, dir);
@@ -304,8 +305,8 @@ public class GridController : MonoBehaviour
             ballgride.transform.parent = m_camera.transform;
         } else
         {
-            // With no camera assigned, the guide is parented to Camera.current.
-            ballgride.transform.parent = Camera.current.transform;
+            // With no camera assigned, the guide is parented to the main camera.
+            ballgride.transform.parent = Camera.main.transform;
         }
         list_grid.Add(ballgride);
     }

@@ -216,7 +216,7 @@ public class GridRenderer : MonoBehaviour
 
     /// <summary>
     /// Returns a negative offset that brings a point from its height down to 0.02 above whatever
-    /// lies below it. It returns 0 if nothing is below.
+    /// lies below it. If nothing is below, it returns -3, undoing the callers' 3-unit lift.
     /// </summary>
     private float GreenRayGap(Transform tr)
     {
@@ -228,7 +228,7 @@ public class GridRenderer : MonoBehaviour
         }
         else
         {
-            return 0;
+            return -3;
         }
     }
 

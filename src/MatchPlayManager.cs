@@ -2414,12 +2414,12 @@ public class MatchPlayManager : MonoBehaviour
     public void Mulligan()
     {
         // A mulligan replays the previous user's last shot. It needs a recorded user who has taken
-        // at least one shot and has not holed out.
+        // at least one shot, has not holed out and has a mulligan left.
         if (m_bMulliganFnc && m_preUserForMulligan != null)
         {
             int prevMulliganIndex = getIndexForPreUserForMulligan();
 
-            if (prevMulliganIndex >= 0 && m_preUserForMulligan.m_realShotNum > 0 && !m_preUserForMulligan.m_golfUser.m_isHoleOut)
+            if (prevMulliganIndex >= 0 && m_preUserForMulligan.m_realShotNum > 0 && !m_preUserForMulligan.m_golfUser.m_isHoleOut && SelectMatchPlayManager.m_mulliganFouUser[prevMulliganIndex] > 0)
             {
                 // Each mulligan uses up one from that player's allowance, kept on the match
                 // manager.
@@ -2598,7 +2598,7 @@ public class MatchPlayManager : MonoBehaviour
 
                     if (hit.collider.gameObject.name == "HOLE_CUP_IN")
                     {
-                        flagVerticalIndex = i;
+                        flagVerticalIndex = m_lineList.Count;
                         FlagVerticalPos = new Vector3(hit.point.x, hit.point.y, hit.point.z);
                         flagVerticalChk = true;
                     }

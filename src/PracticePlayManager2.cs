@@ -731,7 +731,9 @@ public class PracticePlayManager2 : MonoBehaviour {
                     rect_1.localPosition = ballTransform.localPosition;
                     ballTransform.localPosition = new Vector3(distX, distZ);
 
-              
+                    oldIndexBall++;
+                    if (oldIndexBall > 8)
+                        oldIndexBall = 0;
                 }
                 else
                 {
@@ -742,9 +744,6 @@ public class PracticePlayManager2 : MonoBehaviour {
                     targetBall.SetActive(true);
 
                 }
-                oldIndexBall++;
-                if (oldIndexBall > 8)
-                    oldIndexBall = 0;
             }
             else
             {

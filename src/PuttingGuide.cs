@@ -132,7 +132,7 @@ public class PuttingGuide : MonoBehaviour {
 		}
 		else
 		{
-			oldVelocity = rigidbody.velocity.z;
+			oldVelocity = Vector3.Dot(rigidbody.velocity, m_holePos - m_startPos);
 		}
 	}
 
@@ -191,7 +191,7 @@ public class PuttingGuide : MonoBehaviour {
 				}
 				else
 				{
-					velo = rigidbody.velocity.z;
+					velo = Vector3.Dot(rigidbody.velocity, m_holePos - m_startPos);
 				}
 				if (bOut)
 				{
@@ -281,7 +281,7 @@ public class PuttingGuide : MonoBehaviour {
 				// 方向を反転させるラインを越えたかもしれない
 				if (bBreakTime)
 				{
-					// A negative product means the roll direction along the force axis flipped
+					// A negative product means the roll direction along the line to the hole flipped
 					// since the last step.
 					float vel = oldVelocity * velo;
 					if (!bVelocityGap && vel < 0)

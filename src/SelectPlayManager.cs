@@ -524,9 +524,11 @@ public class SelectPlayManager : MonoBehaviour {
 			yield return new WaitForSeconds(1f);
 			
 			// Polls once per second for as long as this object lives. When no update is available,
-			// any open update popup is closed too.
+			// an open update popup is closed together with the popup back.
 			bool bUpdate = MainScript.m_ComActivity.check_update();
 			_update.SetActive(bUpdate);
+			if (!bUpdate && _updatePopup.activeSelf)
+				_popupBack.SetActive(false);
 			if (!bUpdate)
 				_updatePopup.SetActive(bUpdate);
 		}

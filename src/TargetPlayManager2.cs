@@ -1134,6 +1134,7 @@ public class TargetPlayManager2 : MonoBehaviour
 
 	private IEnumerator FadeOutScore(float delay)
 	{
+		yield return new WaitForSeconds(delay);
 		// The popup starts at y 466 and slides down 320, ending at 146.
 		this.obj_point.transform.localPosition = new Vector3(0f, 466f, 0f);
 		this.img_point.color = new Color(this.img_point.color.r, this.img_point.color.g, this.img_point.color.b, 1f);

@@ -140,6 +140,48 @@ public class MatchTests
 		Putt(g, 1.5f);
 		Assert.Equal("3", Shots(g, 1));
 		Assert.Equal("Material/ball-b", BallColour(g));
+		// Player 1's one mulligan is spent: a second one changes nothing.
+		g.Call("OkMulligan");
+		Assert.Equal("3", Shots(g, 1));
+		Assert.Equal("Material/ball-b", BallColour(g));
+		Assert.Equal(0, SelectMatchPlayManager.m_mulliganFouUser[0]);
+		g.NoErrors();
+	}
+
+	/// <summary>Runs until done, and gives how far along the x axis from start the object got at most.</summary>
+	static float Farthest(Game g, Transform t, Vector3 start, System.Func<bool> done)
+	{
+		float far = 0f;
+		for (int i = 0; i < 600 && !done(); i++) { g.Wait(0.02f); far = Mathf.Max(far, t.position.x - start.x); }
+		Assert.True(done());
+		return far;
+	}
+
+	[Fact]
+	public void UphillAlongTheXAxisTheBallAndItsGuideStopWhereTheyTurnBack()
+	{
+		Game g = Start(1);
+		g.Wait(6f);
+		BallCtrl ball = g.Script<BallCtrl>();
+		ball.SetLieDistancePositionForMatch(3f, new Vector3(-3f, 0f, 0f));
+		g.Wait(0.1f);
+		// The green tilted 4 degrees up toward +x about the line the ball lies on, so the ball stays on it.
+		Transform green = g.Find("Green").transform;
+		green.rotation = Quaternion.Euler(0f, 0f, 4f);
+		green.position = green.rotation * new Vector3(3f, 0f, 10f) + new Vector3(-3f, 0f, 0f);
+		g.Wait(0.1f);
+		Vector3 start = ball.transform.position;
+		PuttingGuide guide = g.Script<PuttingGuide>();
+		guide.m_anglePG = 5f;
+		guide.StartPG(4f, start, ball._hole_up.position);
+		float far = Farthest(g, guide.transform, start, () => guide.m_startIndex != 0);
+		Assert.InRange(guide.transform.position.x - start.x, far - 0.2f, far);
+		g.Do("ball");
+		g.Wait(0.2f);
+		g.ClearLog();
+		g.Do("putt 3 3 5");
+		far = Farthest(g, ball.transform, start, () => g.Logged("=== StopCheck ==="));
+		Assert.InRange(ball.transform.position.x - start.x, far - 0.2f, far);
 		g.NoErrors();
 	}
 

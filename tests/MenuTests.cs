@@ -22,9 +22,15 @@ public class MenuTests
 		g.Call("Btn_Update_Yes");
 		Assert.False(g.Active(Popup));
 		Assert.Contains("go_update", HostActivity.Commands);
+		g.Call("Btn_Update");
 		g.Do("update off");
 		g.Wait(1.1f);
 		Assert.False(g.Active("/Canvas/main button-update"));
+		// The open update popup closes with its back; another popup stays open.
+		Assert.False(g.Active(Popup));
+		g.Call("Btn_Option_On");
+		g.Wait(1.1f);
+		Assert.True(g.Active(Popup + "/option"));
 		g.NoErrors();
 	}
 

@@ -133,6 +133,20 @@ public class PracticeTests
 	}
 
 	[Fact]
+	public void GridPointsPastTheGreensEdgeKeepTheirHeight()
+	{
+		Game g = Practice();
+		// A green that ends at the cup, so the grid's rows past it have nothing beneath them.
+		g.Find("Green").GetComponent<MeshCollider>().size = new Vector3(60f, 1f, 20f);
+		Press(g, "Btn_lie_up", 1);
+		Transform point = g.Find("GridRenderer(Clone)/pos_6_14").transform;
+		float y = point.position.y;
+		g.Wait(10.1f);
+		Assert.Equal(y, point.position.y, 3);
+		g.NoErrors();
+	}
+
+	[Fact]
 	public void PuttOverTheCupPlaysTheHoleInSoundsAndLogsNothingRemaining()
 	{
 		Game g = Practice();

@@ -30,7 +30,7 @@ public class TargetTests
 		return g;
 	}
 	/// <summary>A putt as the ball reports it (StartCheck, its stop check), stopping dist m short of
-	/// the cup (0: holed, through the cup's trigger); the points the popup showed.</summary>
+	/// the cup (0: holed, through the cup's trigger); the points the popup showed (after the hole-in's delay).</summary>
 	static string Putt(Game g, float dist)
 	{
 		BallCtrl b = g.Script<BallCtrl>();
@@ -38,9 +38,9 @@ public class TargetTests
 		b.transform.position = b._hole_up.position + new Vector3(0f, 0f, -dist);
 		if (dist == 0f) b.SendMessage("OnTriggerEnter", g.Find("HOLE_CUP_IN_TRIGGER").GetComponent<Collider>());
 		b.StartCoroutine("StopCheck");
-		g.Wait(1.1f);
+		g.Wait(dist == 0f ? 5.6f : 1.1f);
 		string point = g.Text("/Canvas/point/Text");
-		g.Wait(dist == 0f ? 6.5f : 2f);
+		g.Wait(2f);
 		return point;
 	}
 	static string Row(Game g, string format, int n)

@@ -81,8 +81,12 @@ public class WidgetTests
 		GridController grid = Grid(g, 3);
 		Assert.Equal(104, Lines());
 		Assert.Equal(50, Markers().Length);
+		// An uphill putt straight ahead: the ball guide still points straight ahead.
+		grid.CreateGrid(new Vector3(0, 0, -7.6f), new Vector3(0, 1, 0));
+		g.Wait(0.02f);
 		grid.ActiveGrid(true);
-		Assert.Equal(Camera.current.transform, g.Find("ptGuide").transform.parent);
+		Assert.Equal(Camera.main.transform, g.Find("ptGuide").transform.parent);
+		Assert.Equal(0f, Mathf.DeltaAngle(0f, g.Find("ptGuide").transform.eulerAngles.y), 1);
 		grid.DestroyGrid();
 		g.Wait(0.02f);
 		Assert.Equal(0, Lines());

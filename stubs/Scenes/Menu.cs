@@ -17,9 +17,9 @@ namespace Scenes
 			Engine.RegisterPrefab("Prefab/loading bar", () => Image("loading bar"));
 			Engine.RegisterPrefab("Prefab/MainCamera", () =>
 			{
-				GameObject rig = Obj("MainCamera");
-				rig.tag = "MainCamera";
-				rig.AddComponent<CameraCtrl>().camera = Obj("MainCamera/Camera", typeof(Camera));
+				GameObject camera = Obj("MainCamera/Camera", typeof(Camera));
+				camera.tag = "MainCamera";
+				Obj("MainCamera").AddComponent<CameraCtrl>().camera = camera;
 			});
 		}
 

@@ -92,15 +92,15 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		/// <summary>The camera rendering now: the stand-in renders with the first active camera.</summary>
-		public static Camera current
+		/// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
+		public static Camera main
 		{
 			get
 			{
 				foreach (GameObject g in Engine.AllActive())
 				{
 					Camera c = g.GetComponent<Camera>();
-					if (c != null && c.enabled) return c;
+					if (c != null && c.enabled && g.tag == "MainCamera") return c;
 				}
 				return null;
 			}
