@@ -1,4 +1,4 @@
-// Match play (job 7): from the match setup through the holes to the score card and back.
+// Match play: from the match setup through the holes to the score card and back.
 using System.Globalization;
 using System.Linq;
 using UnityEngine;

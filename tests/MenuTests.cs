@@ -1,4 +1,4 @@
-// Jobs 1-3: start and main menu, the sensor, the host bridge.
+// Start and main menu, the sensor, the host bridge.
 using System.Linq;
 using Android;
 using UnityEngine;

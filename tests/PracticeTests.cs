@@ -1,4 +1,4 @@
-// Practice mode (job 4) through the host's boot code: sensor putts, the history, the controls.
+// Practice mode through the host's boot code: sensor putts, the history, the controls.
 using System.Globalization;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 5, 6, 8, 9: the target game's setup, play, today's scores and the operator double tap.
+// The target game's setup, play, today's scores and the operator double tap.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Tests of job 10 (RaycastMask) and job 11 (GridController and GridWave), issue 6.
+// Tests of RaycastMask, GridController and GridWave.
 using System.Linq;
 using Scenes;
 using UnityEngine;

@@ -36,7 +36,6 @@ Waterfall");
 			Practice.World();
 			Target.World();
 			Match.World();
-			Widgets.World();
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in scenes and prefabs for the Match job, written for the console host: the match setup
+// Stand-in scenes and prefabs for match play, written for the console host: the match setup
 // (SelectMatchPlayManager), the match play UI with every object MatchPlayManager looks up or has
 // wired in the inspector, the putting guide and side-view prefabs, and the course objects.
 using System.Reflection;
@@ -152,7 +152,7 @@ GameOver/Game over = m_Game_over");
 			}
 		}
 
-		/// <summary>This job's objects in the environment scene.</summary>
+		/// <summary>This mode's objects in the environment scene.</summary>
 		public static void World()
 		{
 			At("04_TEE_SHOT_POS_01", -2f, 0f, -4f);

@@ -1,4 +1,4 @@
-// Stand-in scenes and prefabs for the Practice job, written for the console host: the practice
+// Stand-in scenes and prefabs for the practice mode, written for the console host: the practice
 // screen PracticePlayManager2 looks up, and the prefabs it loads (shared with the target and match
 // modes: ball-w, Flag, GridRenderer with its wave markers, SoundManager, TargetBall).
 using UnityEngine;
@@ -65,7 +65,7 @@ Canvas/target distance/Text");
 				for (int col = 1; col <= 3; col++) Text("Canvas/practice score/Text 0" + col + "-0" + row);
 		}
 
-		/// <summary>This job's objects in the environment scene.</summary>
+		/// <summary>This mode's objects in the environment scene.</summary>
 		public static void World()
 		{
 		}

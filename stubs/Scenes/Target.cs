@@ -1,4 +1,4 @@
-// Stand-in scenes and prefabs for the Target job, written for the console host: the setup scene
+// Stand-in scenes and prefabs for the target mode, written for the console host: the setup scene
 // (TargetSetupManager2, OptionPutting, DummyEvent), the play scene (TargetPlayManager2), the game
 // manager prefab and the target rings on the green, named as the scripts look them up.
 using UnityEngine;
@@ -16,7 +16,7 @@ namespace Scenes
 			Engine.RegisterPrefab("Prefab/TargetGameManager", () => Obj("TargetGameManager", typeof(TargetGameManager)).tag = "TargetGameManager");
 		}
 
-		/// <summary>This job's objects in the environment scene.</summary>
+		/// <summary>This mode's objects in the environment scene.</summary>
 		public static void World()
 		{
 			Objs(@"21_TERRAIN/Green/target yellow

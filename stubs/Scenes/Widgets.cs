@@ -1,4 +1,4 @@
-// Stand-in scenes and prefabs for the Widgets job, written for the console host.
+// Stand-in prefabs of RaycastMask's and the slope grid's objects, written for the console host.
 using UnityEngine;
 using static Scenes.Kit;
 
@@ -11,11 +11,6 @@ namespace Scenes
 			Engine.RegisterPrefab("Prefab/Grid", () => Obj("Grid", typeof(GridController)));
 			// The downhill marker's mesh; GridController adds the GridWave itself.
 			Engine.RegisterPrefab("Prefab/GridWave", () => Obj("GridWave", typeof(MeshRenderer)));
-		}
-
-		/// <summary>This job's objects in the environment scene.</summary>
-		public static void World()
-		{
 		}
 	}
 }
