@@ -288,38 +288,38 @@ public class GridRenderer : MonoBehaviour
             maxZ = cntZ;
 
         float lastY = 0;
-        float v;
+        float gap;
         int center = (cntX - 1) / 2;
         for (int i = 0; i < cntZ; i++)
         {
             List<GameObject> gridObj = new List<GameObject>();
             List<Vector3> gridVec = new List<Vector3>();
             List<Vector3> gridLocVec = new List<Vector3>();
-            Vector3 tp = gp;
+            Vector3 rowStart = gp;
 
             for (int j = 0; j < cntX; j++)
             {
                 // Across markers sit on even rows at odd columns, and along markers on odd rows at
                 // even columns. All other points are empty anchors. Scale grows with the row so
                 // distant markers stay visible.
-                int i2 = i % 2;
-                int j2 = j % 2;
-                if (i2 == 0 && j2 == 1)
+                int rowParity = i % 2;
+                int colParity = j % 2;
+                if (rowParity == 0 && colParity == 1)
                 {
                     gobj = Instantiate(wavePrefabX);
                
-                    MeshRenderer avatarRenderer = gobj.GetComponent<MeshRenderer>();
-                    avatarRenderer.material = waveMaterialX;
+                    MeshRenderer waveRenderer = gobj.GetComponent<MeshRenderer>();
+                    waveRenderer.material = waveMaterialX;
 
                     gobj.transform.localScale = gobj.transform.localScale * (1f + (i * 0.05f));
                     gobj.SetActive(false);
                 }
-                else if (i2 == 1 && j2 == 0)
+                else if (rowParity == 1 && colParity == 0)
                 {
                     gobj = Instantiate(wavePrefabZ);
                  
-                    MeshRenderer avatarRenderer = gobj.GetComponent<MeshRenderer>();
-                    avatarRenderer.material = waveMaterialZ;
+                    MeshRenderer waveRenderer = gobj.GetComponent<MeshRenderer>();
+                    waveRenderer.material = waveMaterialZ;
                     gobj.transform.localScale = gobj.transform.localScale * (1f + (i * 0.1f));
 
                     gobj.SetActive(false);
@@ -338,9 +338,9 @@ public class GridRenderer : MonoBehaviour
                 // Each point is lifted 3 units and then dropped onto the surface, so the ray
                 // starts above the ground.
                 gobj.transform.Translate(new Vector3(0, 3, 0));
-                v = GreenRayGap(gobj.transform);
+                gap = GreenRayGap(gobj.transform);
                 
-                float newy = gobj.transform.localPosition.y + v;
+                float newy = gobj.transform.localPosition.y + gap;
                 // On the centre column a drop of more than 0.3 from the previous point is ignored.
                 // This keeps the centre line from falling into a hole or gap. lastY carries across
                 // rows, so it compares with the previous row's last point.
@@ -366,7 +366,7 @@ public class GridRenderer : MonoBehaviour
             gridObject.Add(gridObj);
             gridVector.Add(gridVec);
             gridLocalVector.Add(gridLocVec);
-            gp = tp;
+            gp = rowStart;
             gp += new Vector3(0, 0, zSize);
         }
 
@@ -378,13 +378,13 @@ public class GridRenderer : MonoBehaviour
             {
                 if (i % 2 == 0 && j % 2 == 1)
                 {
-                    WaveObject go = new WaveObject(0, j, i, gridObject[i][j]);
-                    go.SetDirection(gridVector);
-                    wo.Add(go);
+                    WaveObject wave = new WaveObject(0, j, i, gridObject[i][j]);
+                    wave.SetDirection(gridVector);
+                    wo.Add(wave);
                     
                     // Only markers inside the shown row range start visible.
                     if (i < maxZ)
-                        go.SetActive(true);
+                        wave.SetActive(true);
                 }
             }
             if(i % 2 == 0)
@@ -401,11 +401,11 @@ public class GridRenderer : MonoBehaviour
                 {
                     // Here i is the column and j the row, matching WaveObject's swapped x/y for
                     // type 1.
-                    WaveObject go = new WaveObject(1, j, i, gridObject[j][i]);
-                    go.SetDirection(gridVector);
-                    wo.Add(go);
+                    WaveObject wave = new WaveObject(1, j, i, gridObject[j][i]);
+                    wave.SetDirection(gridVector);
+                    wo.Add(wave);
                     if (j < maxZ)
-                        go.SetActive(true);
+                        wave.SetActive(true);
                 }
             }
             if (i % 2 == 0)
@@ -444,7 +444,7 @@ public class GridRenderer : MonoBehaviour
             }
         }
 
-        int temp = maxZ;
+        int vertexCount = maxZ;
         for (int i = 0; i < cntX; i++)
         {
             gobj = new GameObject();
@@ -459,8 +459,8 @@ public class GridRenderer : MonoBehaviour
             lr.SetWidth(0.01f, 0.06f);
             // Each along-line stops at maxZ vertices, so lines end at the hole distance. The
             // tapering width widens toward the far end.
-            lr.SetVertexCount(temp);
-            for (int j = 0; j < temp; j++)
+            lr.SetVertexCount(vertexCount);
+            for (int j = 0; j < vertexCount; j++)
             {
                 if (j >= maxZ)
                 {
@@ -512,17 +512,17 @@ public class GridRenderer : MonoBehaviour
         // the rows below maxZ.
         int half = maxZ / 2;
 
-        bool done = false;
+        bool visible = false;
         for (int i = 0; i < waveX.Count; i++)
         {
-            done = false;
+            visible = false;
             if (i <= half)
             {
-                done = true;
+                visible = true;
             }
             for (int j = 0; j < waveX[i].Count; j++)
             {
-                waveX[i][j].SetActive(done);
+                waveX[i][j].SetActive(visible);
                 waveX[i][j].InitPosition();
             }
         }
@@ -531,18 +531,18 @@ public class GridRenderer : MonoBehaviour
         {
             for (int j = 0; j < waveZ[i].Count; j++)
             {
-                done = false;
+                visible = false;
                 if (j < half)
                 {
-                    done = true;
+                    visible = true;
                 }
-                waveZ[i][j].SetActive(done);
+                waveZ[i][j].SetActive(visible);
                 waveZ[i][j].InitPosition();
             }
         }
 
         float lastY = 0;
-        float v;
+        float gap;
         int center = (cntX - 1) / 2;
         for (int i = 0; i < gridObject.Count; i++)
         {
@@ -552,8 +552,8 @@ public class GridRenderer : MonoBehaviour
                 // The lift uses Translate in the point's own space, then snaps back down, the same
                 // as at creation.
                 gobj.transform.Translate(new Vector3(0, 3, 0));
-                v = GreenRayGap(gobj.transform);
-                float ty = gobj.transform.localPosition.y + v;
+                gap = GreenRayGap(gobj.transform);
+                float ty = gobj.transform.localPosition.y + gap;
                 if (j == center)
                 {
                     if (ty - lastY < -0.3f)
@@ -610,19 +610,19 @@ public class GridRenderer : MonoBehaviour
             }
         }
 
-        int temp = maxZ;
+        int vertexCount = maxZ;
         for (int i = 0; i < cntX; i++)
         {
             lr = lineRendererZ[i];
             // Odd along-lines stay disabled from creation and are never redrawn here.
             if (lr.enabled)
             {
-                lr.SetVertexCount(temp);
-                for (int j = 0; j < temp; j++)
+                lr.SetVertexCount(vertexCount);
+                for (int j = 0; j < vertexCount; j++)
                 {
                     if (j >= maxZ)
                     {
-                        // This branch is unreachable while temp equals maxZ. It would clamp extra
+                        // This branch is unreachable while vertexCount equals maxZ. It would clamp extra
                         // vertices to row maxZ.
                         lr.SetPosition(j, gridObject[maxZ][i].transform.localPosition);
                     }
