@@ -182,7 +182,7 @@ public class PuttingGuide : MonoBehaviour {
 			// 力を加えて、打ち出したとき
 			if (rigidbody.maxAngularVelocity > 0)
 			{
-				float value = 0f;
+				float spinLoss = 0f;
 				float velo ;
 				// もし、転がっている方向が、結果的に反対方向になった場合でも
 				if (_direction == ForceDirection.x)
@@ -223,13 +223,13 @@ public class PuttingGuide : MonoBehaviour {
 					if (_ball_before_position != Vector3.zero)
 					{
 						// 1フレームの移動距離から、地面距離を計算
-						float height2 = (Vector3.Distance(_ball_before_position, transform.position) / Time.deltaTime);
+						float frameSpeed = (Vector3.Distance(_ball_before_position, transform.position) / Time.deltaTime);
 						
 						// Speeds of 30 or more per second are treated as jumps and ignored,
 						// leaving velocity at 0 for this step.
-						if (height2 < 30f)
+						if (frameSpeed < 30f)
 						{
-							velocity = height2;
+							velocity = frameSpeed;
 						}
 					}
 					// The first measured speed fixes the break threshold at 30% of it, e.g. 2.0
@@ -246,11 +246,11 @@ public class PuttingGuide : MonoBehaviour {
 						// Below 0.5 the spin decay is halved so the ball does not stop abruptly.
 						if (velocity < 0.5f)
 						{
-							value = (_break_spin * 0.5f - height) * Time.deltaTime;
+							spinLoss = (_break_spin * 0.5f - height) * Time.deltaTime;
 						}
 						else
 						{
-							value = (_break_spin - height) * Time.deltaTime;
+							spinLoss = (_break_spin - height) * Time.deltaTime;
 						}
 						if (!bBreakTime)
 						{
@@ -266,25 +266,25 @@ public class PuttingGuide : MonoBehaviour {
                         {
                             mSpin = 1;
                         }
-						value = mSpin * Time.deltaTime;
+						spinLoss = mSpin * Time.deltaTime;
 					}
 					_ball_before_position = transform.position;
 				}
 				else
 				{
-					value = _out_spin * Time.deltaTime;
+					spinLoss = _out_spin * Time.deltaTime;
 					bBreakTime = true;
 				}
 				
-				rigidbody.maxAngularVelocity -= value;
+				rigidbody.maxAngularVelocity -= spinLoss;
 				
 				// 方向を反転させるラインを越えたかもしれない
 				if (bBreakTime)
 				{
 					// A negative product means the roll direction along the line to the hole flipped
 					// since the last step.
-					float vel = oldVelocity * velo;
-					if (!bVelocityGap && vel < 0)
+					float velocityProduct = oldVelocity * velo;
+					if (!bVelocityGap && velocityProduct < 0)
 					{
 						bVelocityGap = true;
 						// On the first reversal the spin cap is cut to 30% so the ball settles
