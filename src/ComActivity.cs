@@ -105,7 +105,7 @@ public class ComActivity : MonoBehaviour {
 	public void Call(string c)
 	{
 		if( m_ComActivity == null) return;
-		m_ComActivity.Call("Command",c.ToString());
+		m_ComActivity.Call("Command",c);
 	}
 
 	/// <summary>

@@ -98,7 +98,7 @@ public class SelectPlayManager : MonoBehaviour {
 		_soundBaseManager = GameObject.FindGameObjectWithTag("SoundBase").GetComponent<SoundBaseManager>();
 
 		// Camera
-		_camera = GameObject.Instantiate(_camera) as GameObject;
+		_camera = GameObject.Instantiate(_camera);
 		_camera.transform.position = new Vector3(4.45f, 13.84f, -0.99f);
 		_camera.transform.rotation = Quaternion.Euler (new Vector3(-9.589478f, -108.44f, 0.01004028f));
 
