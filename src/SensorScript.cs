@@ -190,8 +190,7 @@ public class SensorScript : MonoBehaviour {
 			bytes = ReverseBytes (bytes, 0, 2);
 		}
 		
-		short intValue = System.BitConverter.ToInt16 (bytes, 0);
-		return intValue;
+		return System.BitConverter.ToInt16 (bytes, 0);
 	}
 
 	///////////////////////////////////////////
