@@ -93,7 +93,7 @@ public class GridController : MonoBehaviour
     {
         gridObject.SetActive(bEnable);
 
-        if (ballgride == null)
+        if (ballGuide == null)
         {
             MakeBallGrid();
         }
@@ -261,7 +261,7 @@ public class GridController : MonoBehaviour
         yield break;
     }
 
-    GameObject ballgride;
+    GameObject ballGuide;
     /// <summary>
     /// Returns without building anything until CreateGrid has run, so ActiveGrid will retry on its
     /// next call. The guide is added to list_grid so DestroyGrid removes it with the lines.
@@ -273,8 +273,8 @@ public class GridController : MonoBehaviour
             return;
         }
 
-        ballgride = new GameObject("ptGuide");
-        ballgride.transform.position = new Vector3(startGridPos.x, startGridPos.y, startGridPos.z);
+        ballGuide = new GameObject("ptGuide");
+        ballGuide.transform.position = new Vector3(startGridPos.x, startGridPos.y, startGridPos.z);
 
         Vector3 dir = endGridPos - startGridPos;
         dir.y = 0;
@@ -299,16 +299,16 @@ public class GridController : MonoBehaviour
 
         // The pitch comes from the angle between the two surface points taken as position vectors,
         // minus 5 degrees.
-        ballgride.transform.localEulerAngles = new Vector3(Vector3.Angle(svec.normalized, evec.normalized) - 5, yangle, 0);
+        ballGuide.transform.localEulerAngles = new Vector3(Vector3.Angle(svec.normalized, evec.normalized) - 5, yangle, 0);
         if (m_camera != null)
         {
-            ballgride.transform.parent = m_camera.transform;
+            ballGuide.transform.parent = m_camera.transform;
         } else
         {
             // With no camera assigned, the guide is parented to the main camera.
-            ballgride.transform.parent = Camera.main.transform;
+            ballGuide.transform.parent = Camera.main.transform;
         }
-        list_grid.Add(ballgride);
+        list_grid.Add(ballGuide);
     }
 
     public void DestroyGrid()
