@@ -17,7 +17,7 @@ public class CameraCtrl : MonoBehaviour
 	private float oldHoleDistance = 0.0f;
 	private float oldSpeed = 0.0f;
 
-	private float oldUpX = 0.0f;
+	private float oldSideOffset = 0.0f;
 	public bool bUp = false;
 	private bool bUp2 = false;
 	private float yVelocity = 0.0f;
@@ -34,7 +34,7 @@ public class CameraCtrl : MonoBehaviour
 		tempDis = 0.0f;
 		oldHoleDistance = 0.0f;
 		oldSpeed = 0.0f;
-		oldUpX = 0.0f;
+		oldSideOffset = 0.0f;
 		this.bUp2 = bUp = false;
     }
 
@@ -50,8 +50,8 @@ public class CameraCtrl : MonoBehaviour
 
         // The ball's sideways offset in camera space is used to drift sideways once the camera has
         // climbed.
-        float movelen = base.transform.InverseTransformPoint(ball.transform.position).x;
-        float fHoleDist = Math.Abs(oldHoleDistance - holedis);
+        float sideOffset = base.transform.InverseTransformPoint(ball.transform.position).x;
+        float holeDistChange = Math.Abs(oldHoleDistance - holedis);
 
         // The camera moves only when the ball is more than 2.5 units away, and then closes only
         // the distance beyond that.
@@ -72,20 +72,20 @@ public class CameraCtrl : MonoBehaviour
                 }
 
 
-				float num = Time.deltaTime * 4f;
+				float easing = Time.deltaTime * 4f;
 				if(!bUp){
 					Vector3 forward = ball.position - base.transform.position;     
 					Vector3 target = new Vector3(forward.x, ball.position.y, forward.z);     
-					Quaternion quaternion = Quaternion.LookRotation(target);     
+					Quaternion lookRotation = Quaternion.LookRotation(target);     
 					// A smooth time of 0 returns the target yaw at once; the actual easing comes
 					// from scaling the difference by 4×deltaTime.
-					float y = Mathf.SmoothDampAngle(base.transform.rotation.eulerAngles.y, quaternion.eulerAngles.y, ref this.yVelocity, 0f);     
-					float num2 = (y - base.transform.rotation.eulerAngles.y) * num;     
-					base.transform.rotation = Quaternion.Euler(base.transform.rotation.eulerAngles.x, base.transform.rotation.eulerAngles.y + num2, base.transform.rotation.eulerAngles.z); 
+					float targetYaw = Mathf.SmoothDampAngle(base.transform.rotation.eulerAngles.y, lookRotation.eulerAngles.y, ref this.yVelocity, 0f);     
+					float yawStep = (targetYaw - base.transform.rotation.eulerAngles.y) * easing;     
+					base.transform.rotation = Quaternion.Euler(base.transform.rotation.eulerAngles.x, base.transform.rotation.eulerAngles.y + yawStep, base.transform.rotation.eulerAngles.z); 
 
-                    base.transform.Translate(0f, updown, (balldis - (_MoveCamera)) * num);
+                    base.transform.Translate(0f, updown, (balldis - (_MoveCamera)) * easing);
                 }else{
-                    base.transform.Translate(0, 0, (balldis - (_MoveCamera)) * num);
+                    base.transform.Translate(0, 0, (balldis - (_MoveCamera)) * easing);
 				}
 
 
@@ -98,12 +98,12 @@ public class CameraCtrl : MonoBehaviour
 					}
 				}
 			}else{
-				base.transform.Rotate(new Vector3(fHoleDist,0,0));
-                base.transform.Translate((movelen - oldUpX) * 0.2f, fHoleDist * 0.1f, fHoleDist * 0.1f);
+				base.transform.Rotate(new Vector3(holeDistChange,0,0));
+                base.transform.Translate((sideOffset - oldSideOffset) * 0.2f, holeDistChange * 0.1f, holeDistChange * 0.1f);
 			}
         }
 
-		oldUpX = movelen;
+		oldSideOffset = sideOffset;
         oldHoleDistance = holedis;
 
     }
