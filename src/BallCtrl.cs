@@ -161,20 +161,20 @@ public class BallCtrl : MonoBehaviour {
 				}
 
 				if(bGreen){
-					float old_velocity = 0.0f;
-					float n = 0.0f;
+					float stepSpeed = 0.0f;
+					float rise = 0.0f;
                     // A zero previous position marks the first step after Putting, so there is no
                     // height change yet.
                     if( _ball_before_position != Vector3.zero)
                     {
-						n = base.transform.position.y - _ball_before_position.y;
+						rise = base.transform.position.y - _ball_before_position.y;
                     }
 
-					// Uphill (n > 0) adds 0.01 drag and downhill adds 0.02, with a small dead band
+					// Uphill (rise > 0) adds 0.01 drag and downhill adds 0.02, with a small dead band
 					// so flat ground keeps the base drag.
-					if(n > 0.00001f){
+					if(rise > 0.00001f){
 						rb.angularDrag = _startd_angular_drag - _sub_angular_drag + 0.01f;
-					}else if(n < -0.00001f){
+					}else if(rise < -0.00001f){
 						rb.angularDrag = _startd_angular_drag - _sub_angular_drag + 0.02f;
 					}else{
 						rb.angularDrag = _startd_angular_drag - _sub_angular_drag;
@@ -188,28 +188,28 @@ public class BallCtrl : MonoBehaviour {
                         float velocity = Vector3.Distance(_ball_before_position, transform.position) / Time.deltaTime;
                         if (velocity < 30)
                         {
-                            old_velocity = velocity;
+                            stepSpeed = velocity;
                         }
                     }
 
                     // breakVelocity is -1 until the first valid speed, then fixed at that speed
                     // times _break_velocity. For example, 4.0 * 0.4 gives 1.6.
-                    if (old_velocity != 0 && breakVelocity == -1.0f)
+                    if (stepSpeed != 0 && breakVelocity == -1.0f)
                     {
-                        breakVelocity = old_velocity * _break_velocity;
+                        breakVelocity = stepSpeed * _break_velocity;
                     }
 
                     // Below the break speed the spin budget drains faster; below 0.5 it drains at
                     // half of _break_spin.
-                    if (old_velocity != 0 && old_velocity < breakVelocity)
+                    if (stepSpeed != 0 && stepSpeed < breakVelocity)
                     {
-                        if (old_velocity < 0.5f)
+                        if (stepSpeed < 0.5f)
                         {
-                            _spin = ((_break_spin * 0.5f) - n) * Time.deltaTime;
+                            _spin = ((_break_spin * 0.5f) - rise) * Time.deltaTime;
                         }
                         else
                         {
-                            _spin = (_break_spin - n) * Time.deltaTime;
+                            _spin = (_break_spin - rise) * Time.deltaTime;
                         }
 
                         if (!bBreakTime)
@@ -220,13 +220,13 @@ public class BallCtrl : MonoBehaviour {
                     }
                     else
                     {
-						float val = _middle_spin - n;
+						float spinRate = _middle_spin - rise;
 						// Clamped to at least 1 so a steep downhill never makes the spin budget
 						// grow again.
-						if(val < 1.0f){
-							val = 1.0f;
+						if(spinRate < 1.0f){
+							spinRate = 1.0f;
 						}
-						_spin = val * Time.deltaTime;
+						_spin = spinRate * Time.deltaTime;
                     }
                     _ball_before_position = base.transform.position;
                 }
@@ -258,8 +258,8 @@ public class BallCtrl : MonoBehaviour {
 						// the shot is treated like a near exit.
 						if(_matchPlayManager.m_greenOutPos.x != 0.0f && _matchPlayManager.m_greenOutPos.y != 0.0f && _matchPlayManager.m_greenOutPos.z != 0.0f)
 						{
-							float l = Vector3.Distance(_matchPlayManager.m_greenOutPos, _hole_up.transform.position);
-							if (l > 3.0f)
+							float outDistance = Vector3.Distance(_matchPlayManager.m_greenOutPos, _hole_up.transform.position);
+							if (outDistance > 3.0f)
 							{
 								rb.constraints = RigidbodyConstraints.FreezeAll;
 								
@@ -294,9 +294,9 @@ public class BallCtrl : MonoBehaviour {
                     // A negative product means the velocity along the line to the hole changed
                     // sign, so the ball reversed direction; the first reversal cuts the spin
                     // budget to 30%.
-                    float velocityClac = oldVelocity * v;
+                    float velocityProduct = oldVelocity * v;
 
-                    if (!bVelocityGap && velocityClac < 0.0f)
+                    if (!bVelocityGap && velocityProduct < 0.0f)
                     {
                         bVelocityGap = true;
 						rb.maxAngularVelocity *= 0.3f;
@@ -411,13 +411,13 @@ public class BallCtrl : MonoBehaviour {
         _shot_position.LookAt(_hole_up);
 		_shot_position.Rotate(new Vector3(0f,180f,0f));
         float dist = Vector3.Distance(_shot_position.position, _hole_up.position);
-        float val = dist - valueDef;
-		_shot_position.Translate (new Vector3 (0f, 0f, -1.0f*val));
+        float excess = dist - valueDef;
+		_shot_position.Translate (new Vector3 (0f, 0f, -1.0f*excess));
 
 
-		float valueHypo =  (float)Mathf.Cos((float) (lieAngle*Mathf.Deg2Rad));
-		float valuehypo= (valueDef/valueHypo) - valueDef;
-		_shot_position.Translate (new Vector3 (0f,0f,valuehypo));
+		float cosLie =  (float)Mathf.Cos((float) (lieAngle*Mathf.Deg2Rad));
+		float extraLength= (valueDef/cosLie) - valueDef;
+		_shot_position.Translate (new Vector3 (0f,0f,extraLength));
 
 
         this.transform.position = _shot_position.position;
@@ -446,8 +446,8 @@ public class BallCtrl : MonoBehaviour {
     {
         
         // Uses the shot point's world z as if it were the distance along its local axis.
-        float val = this._shot_position.position.z- dist;
-        _shot_position.Translate(new Vector3( 0f, 0f, -val));
+        float excess = this._shot_position.position.z- dist;
+        _shot_position.Translate(new Vector3( 0f, 0f, -excess));
         this.transform.position = _shot_position.position;
         this.transform.rotation = _shot_position.rotation;
         this.transform.Rotate(new Vector3(0f, 180f, 0f));
