@@ -415,7 +415,7 @@ public class BallCtrl : MonoBehaviour {
 		_shot_position.Translate (new Vector3 (0f, 0f, -1.0f*excess));
 
 
-		float cosLie =  (float)Mathf.Cos((float) (lieAngle*Mathf.Deg2Rad));
+		float cosLie =  Mathf.Cos(lieAngle*Mathf.Deg2Rad);
 		float extraLength= (valueDef/cosLie) - valueDef;
 		_shot_position.Translate (new Vector3 (0f,0f,extraLength));
 
