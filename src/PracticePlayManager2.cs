@@ -196,41 +196,41 @@ public class PracticePlayManager2 : MonoBehaviour {
         obj_goal.SetActive(false);
 
 
-        TextHistory history1 = new TextHistory();
+        TextHistory row = new TextHistory();
         obj = GameObject.Find("/Canvas/practice score/Text 02-01");
         Text text = obj.transform.GetComponent<Text>();
-        history1.distance = text;
+        row.distance = text;
         obj = GameObject.Find("/Canvas/practice score/Text 01-01");
         text = obj.transform.GetComponent<Text>();
-        history1.angle = text;
+        row.angle = text;
         obj = GameObject.Find("/Canvas/practice score/Text 03-01");
         text = obj.transform.GetComponent<Text>();
-        history1.remainDistance = text;
-        arrBallTextHistory.Add(history1);
+        row.remainDistance = text;
+        arrBallTextHistory.Add(row);
 
-        history1 = new TextHistory();
+        row = new TextHistory();
         obj = GameObject.Find("/Canvas/practice score/Text 02-02");
         text = obj.transform.GetComponent<Text>();
-        history1.distance = text;
+        row.distance = text;
         obj = GameObject.Find("/Canvas/practice score/Text 01-02");
         text = obj.transform.GetComponent<Text>();
-        history1.angle = text;
+        row.angle = text;
         obj = GameObject.Find("/Canvas/practice score/Text 03-02");
         text = obj.transform.GetComponent<Text>();
-        history1.remainDistance = text;
-        arrBallTextHistory.Add(history1);
+        row.remainDistance = text;
+        arrBallTextHistory.Add(row);
 
-        history1 = new TextHistory();
+        row = new TextHistory();
         obj = GameObject.Find("/Canvas/practice score/Text 02-03");
         text = obj.transform.GetComponent<Text>();
-        history1.distance = text;
+        row.distance = text;
         obj = GameObject.Find("/Canvas/practice score/Text 01-03");
         text = obj.transform.GetComponent<Text>();
-        history1.angle = text;
+        row.angle = text;
         obj = GameObject.Find("/Canvas/practice score/Text 03-03");
         text = obj.transform.GetComponent<Text>();
-        history1.remainDistance = text;
-        arrBallTextHistory.Add(history1);
+        row.remainDistance = text;
+        arrBallTextHistory.Add(row);
 
 
         targetBoard = GameObject.Find("/Canvas/target");
@@ -390,9 +390,9 @@ public class PracticePlayManager2 : MonoBehaviour {
         value_distance += distUnit;
         text_distance.text = string.Format("{0}", value_distance);
         text_remain_dist.text = text_distance.text;
-        string _text = string.Format("{0}m", value_distance);
-        text_goal_dist.text = _text;
-        text_goal_dist2.text = _text;
+        string distText = string.Format("{0}m", value_distance);
+        text_goal_dist.text = distText;
+        text_goal_dist2.text = distText;
         _ball_scpt.value_remain_dist = value_distance;
 
         SetLieDistance();
@@ -575,9 +575,9 @@ public class PracticePlayManager2 : MonoBehaviour {
         SetLieDistance(0, value);
         text_distance.text = string.Format("{0}", value_distance);
         text_remain_dist.text = text_distance.text;
-        string _text = string.Format("{0}m", value_distance);
-        text_goal_dist.text = _text;
-        text_goal_dist2.text = _text;
+        string distText = string.Format("{0}m", value_distance);
+        text_goal_dist.text = distText;
+        text_goal_dist2.text = distText;
         _ball_scpt.value_remain_dist = value_distance;
     }
 
@@ -671,18 +671,18 @@ public class PracticePlayManager2 : MonoBehaviour {
         History hist = new History(moveDist, angle, remainDist, pos);
         arrBallHistory.Add(hist);
 
-        History hist2;
-        TextHistory hist3;
+        History shot;
+        TextHistory row;
         int index = 0;
         // Walks from the newest shot backwards into the three score rows, so row 1 always holds
         // the latest shot.
         for (var i = arrBallHistory.Count - 1; i >= 0; i--)
         {
-            hist2 = (History)arrBallHistory[i];
-            hist3 = (TextHistory)arrBallTextHistory[index];
-            hist3.angle.text = string.Format("{0:0.0}", hist2.angle);
-            hist3.distance.text = string.Format("{0:0.0}m", hist2.move);
-            hist3.remainDistance.text = string.Format("{0:0.0}m", hist2.remain);
+            shot = (History)arrBallHistory[i];
+            row = (TextHistory)arrBallTextHistory[index];
+            row.angle.text = string.Format("{0:0.0}", shot.angle);
+            row.distance.text = string.Format("{0:0.0}m", shot.move);
+            row.remainDistance.text = string.Format("{0:0.0}m", shot.remain);
             if (index == 2)
                 break;
             index++;
@@ -726,9 +726,9 @@ public class PracticePlayManager2 : MonoBehaviour {
                 indexBall = 9;
                 if (targetBall.activeSelf)
                 {
-                    GameObject obj_1 = (GameObject)arrTargetBall[oldIndexBall];
-                    RectTransform rect_1 = obj_1.GetComponent<RectTransform>();
-                    rect_1.localPosition = ballTransform.localPosition;
+                    GameObject oldMarker = (GameObject)arrTargetBall[oldIndexBall];
+                    RectTransform oldMarkerRect = oldMarker.GetComponent<RectTransform>();
+                    oldMarkerRect.localPosition = ballTransform.localPosition;
                     ballTransform.localPosition = new Vector3(distX, distZ);
 
                     oldIndexBall++;
@@ -751,9 +751,9 @@ public class PracticePlayManager2 : MonoBehaviour {
 
                 // The marker two slots back gets the "old" sprite; the newest always gets sprite
                 // 0.
-                int index_2 = indexBall - 2;
-                if (index_2 >= 0)
-                    ((GameObject)arrTargetBall[index_2]).GetComponent<Image>().sprite = sp_target_ball[1];
+                int olderIndex = indexBall - 2;
+                if (olderIndex >= 0)
+                    ((GameObject)arrTargetBall[olderIndex]).GetComponent<Image>().sprite = sp_target_ball[1];
 
                 targetBall.GetComponent<Image>().sprite = sp_target_ball[0];
                 targetBall.SetActive(true);
