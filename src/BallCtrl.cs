@@ -746,7 +746,7 @@ public class BallCtrl : MonoBehaviour {
 		dot_r = Mathf.Acos(dot_r);
 		
 		//라디안 -> 도.. 
-		float angle = dot_r * 57.295780f;
+		float angle = dot_r * Mathf.Rad2Deg;
 
 		return Mathf.Abs (angle);
 	}

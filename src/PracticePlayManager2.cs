@@ -517,9 +517,9 @@ public class PracticePlayManager2 : MonoBehaviour {
 
     private void SetLieDistance(float heightUnit, int distUnit)
     {
-        // Slope angle in degrees from rise over run: 57.29578 is 180/PI. Example: height 0.1 over
+        // Slope angle in degrees from rise over run, taken as radians. Example: height 0.1 over
         // 5 m gives about 1.15 degrees.
-        float prevAngle = lieHeight / value_distance * 57.29578f;
+        float prevAngle = lieHeight / value_distance * Mathf.Rad2Deg;
 
         lieHeight += heightUnit;
         value_distance += distUnit;
@@ -535,7 +535,7 @@ public class PracticePlayManager2 : MonoBehaviour {
             value_distance = 20;
             return;
         }
-        float currentAngle = lieHeight / value_distance * 57.29578f;
+        float currentAngle = lieHeight / value_distance * Mathf.Rad2Deg;
         lieAngle = currentAngle;
 
         // Rotate is relative, so only the difference from the previous slope angle is applied.
