@@ -327,8 +327,8 @@ public class TargetSetupManager2 : MonoBehaviour
     /// </summary>
     IEnumerator AdAnimation()
     {
-        float time1 = 1.5f;
-        float time2 = 0.2f;
+        float spinTime = 1.5f;
+        float punchTime = 0.2f;
         float toScale = 1.1f;
         int titleCnt = 0;
         objAdText.transform.localScale = new Vector3(0f, 0f, 1f);
@@ -338,15 +338,15 @@ public class TargetSetupManager2 : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
 
         objAdText.transform.localRotation =  Quaternion.Euler(Vector3.zero);
-        GUITween.RotateAdd(objAdText, new Vector3(0, 0, 3600), time1);
-        GUITween.ScaleTo(objAdText, new Vector3(1, 1, 1), time1);
+        GUITween.RotateAdd(objAdText, new Vector3(0, 0, 3600), spinTime);
+        GUITween.ScaleTo(objAdText, new Vector3(1, 1, 1), spinTime);
 
-        yield return new WaitForSeconds(time1);
+        yield return new WaitForSeconds(spinTime);
 
         objAdExplosion.transform.localScale = new Vector3(1f, 1f, 1f);
-        GUITween.PunchScale(objAdExplosion, new Vector3(1, 1, 1), time2+0.8f);
+        GUITween.PunchScale(objAdExplosion, new Vector3(1, 1, 1), punchTime+0.8f);
 
-        yield return new WaitForSeconds(time2);
+        yield return new WaitForSeconds(punchTime);
 
         while(true)
         {
@@ -497,9 +497,9 @@ public class TargetSetupManager2 : MonoBehaviour
     }
 
 
-    private void SetDistUnitButton(int num)
+    private void SetDistUnitButton(int unit)
     {
-        _nDistUnit = num;
+        _nDistUnit = unit;
         if (0 == _nDistUnit)
         {
             btn_unit[0].image.sprite = list_sp_unit[0][1];
@@ -517,13 +517,13 @@ public class TargetSetupManager2 : MonoBehaviour
     /// Highlights the pressed language button with sprite 1 and shows the others with sprite 0.
     /// This needs exactly five buttons and five sprite pairs.
     /// </summary>
-    private void SetLanguageButton(int num)
+    private void SetLanguageButton(int index)
     {
-        _nLang_btn = num;
+        _nLang_btn = index;
 
         for (int i = 0; i < 5; ++i)
         {
-            if (num == i + 0)
+            if (index == i + 0)
             {
                 btn_lang[i + 0].image.sprite = list_sp_lang[i + 0][1];
             }
@@ -782,17 +782,17 @@ public class TargetSetupManager2 : MonoBehaviour
     /// </summary>
     private void SetLanguageUI(bool bStart)
     {
-        string st = "UI/";
+        string folder = "UI/";
 
         switch (ComActivity._nLang) {
             case 1: // Eng.
-                st = "UI_ENG/";
+                folder = "UI_ENG/";
                 break;
             case 2: // China.
-                st = "UI_CHN/";
+                folder = "UI_CHN/";
                 break;
             case 3: // Jpn.
-                st = "UI_JPN/";
+                folder = "UI_JPN/";
                 break;
         }
 
@@ -818,17 +818,17 @@ public class TargetSetupManager2 : MonoBehaviour
         List<Sprite> list_sp = new List<Sprite>();
 
         // Base Object.
-        file_path.Add(st + "bar-TARGET");
-        file_path.Add(st + "attempts number");
+        file_path.Add(folder + "bar-TARGET");
+        file_path.Add(folder + "attempts number");
 
 
         // Button Objects.
-        file_path.Add(st + "Start button 03");
-        file_path.Add(st + "Select Player 1p");
-        file_path.Add(st + "Select Player 2p");
-        file_path.Add(st + "Select Player 3p");
-        file_path.Add(st + "Select Player 4p");
-        file_path.Add(st + "loading bar");
+        file_path.Add(folder + "Start button 03");
+        file_path.Add(folder + "Select Player 1p");
+        file_path.Add(folder + "Select Player 2p");
+        file_path.Add(folder + "Select Player 3p");
+        file_path.Add(folder + "Select Player 4p");
+        file_path.Add(folder + "loading bar");
 
 
         for (int i = 0; i < file_path.Count; ++i)
@@ -861,11 +861,11 @@ public class TargetSetupManager2 : MonoBehaviour
     /// </summary>
     private void SetSelectAttempt()
     {
-        int num = _gameManagerScript.targetScore.attempt - 1;
+        int selectedIndex = _gameManagerScript.targetScore.attempt - 1;
 
         for (int i = 0; i < 3; ++i)
         {
-            if (i == num)
+            if (i == selectedIndex)
             {
                 btn_attempts[i].image.sprite = sp_btn_attempts[i][1];
             }
