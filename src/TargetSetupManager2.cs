@@ -523,13 +523,13 @@ public class TargetSetupManager2 : MonoBehaviour
 
         for (int i = 0; i < 5; ++i)
         {
-            if (index == i + 0)
+            if (index == i)
             {
-                btn_lang[i + 0].image.sprite = list_sp_lang[i + 0][1];
+                btn_lang[i].image.sprite = list_sp_lang[i][1];
             }
             else
             {
-                btn_lang[i + 0].image.sprite = list_sp_lang[i + 0][0];
+                btn_lang[i].image.sprite = list_sp_lang[i][0];
             }
         }
     }
@@ -838,7 +838,7 @@ public class TargetSetupManager2 : MonoBehaviour
 
         for (int i = 0; i < list_lang_base_object.Count; ++i)
         {
-            list_lang_base_object[i].sprite = list_sp[i + 0];
+            list_lang_base_object[i].sprite = list_sp[i];
         }
     }
 
