@@ -217,52 +217,52 @@ public class TargetPlayManager2 : MonoBehaviour
 		this._soundManager = UnityEngine.Object.Instantiate<GameObject>(this._sound).GetComponent<SoundManager>();
 		this._soundBaseManager = GameObject.FindGameObjectWithTag("SoundBase").GetComponent<SoundBaseManager>();
 		this._gameManagerScript = GameObject.FindGameObjectWithTag("TargetGameManager").GetComponent<TargetGameManager>();
-		int num = 4;
+		int count = 4;
 		// There are four boards, one layout for each possible player count. All start hidden.
 		for (int i = 0; i < 4; i++)
 		{
 			string path = string.Format("/Canvas/target player score {0}P", i + 1);
-			GameObject gameObject = GameObject.Find(path);
-			gameObject.SetActive(false);
-			this.list_player_score_board.Add(gameObject);
+			GameObject board = GameObject.Find(path);
+			board.SetActive(false);
+			this.list_player_score_board.Add(board);
 		}
-		for (int j = 0; j < num; j++)
+		for (int j = 0; j < count; j++)
 		{
-			List<Text> list = new List<Text>();
-			List<RectTransform> list2 = new List<RectTransform>();
+			List<Text> texts = new List<Text>();
+			List<RectTransform> rects = new List<RectTransform>();
 			// Six cells per player: five distances followed by the total in the last cell.
 			for (int k = 0; k < 6; k++)
 			{
-				string path2 = string.Format("/Canvas/txt target player score/Text {0}P R{1}", j + 1, k + 1);
-				GameObject gameObject2 = GameObject.Find(path2);
-				list.Add(gameObject2.GetComponent<Text>());
-				list2.Add(gameObject2.GetComponent<RectTransform>());
+				string path = string.Format("/Canvas/txt target player score/Text {0}P R{1}", j + 1, k + 1);
+				GameObject cell = GameObject.Find(path);
+				texts.Add(cell.GetComponent<Text>());
+				rects.Add(cell.GetComponent<RectTransform>());
 			}
-			this.list_player_score.Add(list);
-			this.list_player_rect.Add(list2);
+			this.list_player_score.Add(texts);
+			this.list_player_rect.Add(rects);
 		}
 		GameObject gameObject3 = GameObject.Find("/Canvas/txt target player score/target player score bar");
 		this.now_player_rect = gameObject3.GetComponent<RectTransform>();
 		this.parent_player_score = GameObject.Find("/Canvas/txt target player score");
-		Sprite item = Resources.Load<Sprite>("UI/taget attempts number ball off 2");
-		this.sp_attempt_ball.Add(item);
-		item = Resources.Load<Sprite>("UI/taget attempts number ball on 2");
-		this.sp_attempt_ball.Add(item);
-		num = 3;
-		for (int l = 0; l < num; l++)
+		Sprite sprite = Resources.Load<Sprite>("UI/taget attempts number ball off 2");
+		this.sp_attempt_ball.Add(sprite);
+		sprite = Resources.Load<Sprite>("UI/taget attempts number ball on 2");
+		this.sp_attempt_ball.Add(sprite);
+		count = 3;
+		for (int l = 0; l < count; l++)
 		{
-			string path3 = string.Format("/Canvas/taget attempts number/taget attempts number ball {0}", l + 1);
-			GameObject gameObject4 = GameObject.Find(path3);
+			string path = string.Format("/Canvas/taget attempts number/taget attempts number ball {0}", l + 1);
+			GameObject gameObject4 = GameObject.Find(path);
 			this.list_player_attempt.Add(gameObject4.GetComponent<Image>());
 		}
 		this.text_green = GameObject.Find("/Canvas/control Green/direction text").transform.GetComponent<Text>();
 		this.target_score = GameObject.Find("/Canvas/target");
 		for (int m = 0; m < 6; m++)
 		{
-			List<Text> list3 = new List<Text>();
-			string path4 = string.Format("/Canvas/target/target score {0}/Text", m + 1);
-			list3.Add(GameObject.Find(path4).GetComponent<Text>());
-			this.list_target_score.Add(list3);
+			List<Text> texts = new List<Text>();
+			string path = string.Format("/Canvas/target/target score {0}/Text", m + 1);
+			texts.Add(GameObject.Find(path).GetComponent<Text>());
+			this.list_target_score.Add(texts);
 		}
 		this.text_move_dist = GameObject.Find("/Canvas/Information bar 01/Text 02").transform.GetComponent<Text>();
 		this.text_remain_dist = GameObject.Find("/Canvas/Information bar 01/Text 03").transform.GetComponent<Text>();
@@ -277,17 +277,17 @@ public class TargetPlayManager2 : MonoBehaviour
 		this.game_over = GameObject.Find("/Canvas/target player score");
 		for (int n = 0; n < 4; n++)
 		{
-			List<Text> list4 = new List<Text>();
-			for (int num2 = 0; num2 < 6; num2++)
+			List<Text> texts = new List<Text>();
+			for (int k = 0; k < 6; k++)
 			{
-				string path5 = string.Format("/Canvas/target player score/{0}_R{1}", n + 1, num2 + 1);
-				list4.Add(GameObject.Find(path5).GetComponent<Text>());
+				string cellPath = string.Format("/Canvas/target player score/{0}_R{1}", n + 1, k + 1);
+				texts.Add(GameObject.Find(cellPath).GetComponent<Text>());
 			}
-			this.list_score_board.Add(list4);
-			string path6 = string.Format("/Canvas/target player score/target score {0} ball", n + 1);
-			this.list_lank_ball.Add(GameObject.Find(path6).GetComponent<Image>());
-			path6 = string.Format("UI/target score {0} ball", n + 1);
-			this.list_lank_ball_img.Add(Resources.Load<Sprite>(path6));
+			this.list_score_board.Add(texts);
+			string path = string.Format("/Canvas/target player score/target score {0} ball", n + 1);
+			this.list_lank_ball.Add(GameObject.Find(path).GetComponent<Image>());
+			path = string.Format("UI/target score {0} ball", n + 1);
+			this.list_lank_ball_img.Add(Resources.Load<Sprite>(path));
 		}
 		this.game_over.SetActive(false);
 		this.game_continue = GameObject.Find("/Canvas/Continue");
@@ -306,9 +306,9 @@ public class TargetPlayManager2 : MonoBehaviour
 		this.listTarget.Add(GameObject.Find("/21_TERRAIN/Green/target blue"));
 		this.listTarget.Add(GameObject.Find("/21_TERRAIN/Green/target black"));
 		this.listTarget.Add(GameObject.Find("/21_TERRAIN/Green/target white"));
-		for (int num3 = 0; num3 < this.listTarget.Count; num3++)
+		for (int i = 0; i < this.listTarget.Count; i++)
 		{
-			this.listTarget[num3].SetActive(false);
+			this.listTarget[i].SetActive(false);
 		}
 		this._sun = GameObject.Find("/Sun");
 		this._sun.SetActive(false);
@@ -325,14 +325,14 @@ public class TargetPlayManager2 : MonoBehaviour
 		this.insertCharge.text = ComActivity.m_insertCoin.ToString();
 		this.before_insertCoin = ComActivity.m_insertCoin;
 		this.player_desc = GameObject.Find("/Canvas/Player image");
-		for (int num4 = 0; num4 < 4; num4++)
+		for (int i = 0; i < 4; i++)
 		{
-			List<Sprite> list5 = new List<Sprite>();
-			for (int num5 = 0; num5 < 2; num5++)
+			List<Sprite> sprites = new List<Sprite>();
+			for (int j = 0; j < 2; j++)
 			{
-				list5.Add(Resources.Load<Sprite>(string.Format("UI/putting Player {0}_{1}", num4, num5)));
+				sprites.Add(Resources.Load<Sprite>(string.Format("UI/putting Player {0}_{1}", i, j)));
 			}
-			this.list_player_sprite.Add(list5);
+			this.list_player_sprite.Add(sprites);
 		}
 		this.player_image = this.player_desc.GetComponent<Image>();
 		this.InitOption();
@@ -356,14 +356,14 @@ public class TargetPlayManager2 : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		float value_ground_line_dist = this._ball_scpt.GetHoleDistance();
-		if (value_ground_line_dist < 0f)
+		float holeDistance = this._ball_scpt.GetHoleDistance();
+		if (holeDistance < 0f)
 		{
-			value_ground_line_dist = 0f;
+			holeDistance = 0f;
 		}
 		// Within 3 m of the hole the flag is hidden. It reappears only while the ball is neither
 		// rolling nor stopped.
-		if (value_ground_line_dist <= 3f)
+		if (holeDistance <= 3f)
 		{
 			if (this._flag.activeSelf)
 			{
@@ -376,7 +376,7 @@ public class TargetPlayManager2 : MonoBehaviour
 		}
 		// The order matters here: the ring highlight, then sounds, then the hole-in camera tilt,
 		// then coins, all once per fixed step.
-		this.ShowTargetBright(value_ground_line_dist);
+		this.ShowTargetBright(holeDistance);
 		this.AudioCheck();
 		this.HoleInAction1();
 		this.CheckCoin();
@@ -509,55 +509,55 @@ public class TargetPlayManager2 : MonoBehaviour
 		{
 			return;
 		}
-		string str = null;
+		string folder = null;
 		switch (ComActivity._nLang)
 		{
 		case 1:
-			str = "UI_ENG/";
+			folder = "UI_ENG/";
 			break;
 		case 2:
-			str = "UI_CHN/";
+			folder = "UI_CHN/";
 			break;
 		case 3:
-			str = "UI_JPN/";
+			folder = "UI_JPN/";
 			break;
 		}
 		// Each image is paired with the sprite path at the same position, so both lists must keep
 		// the same order.
-		List<Image> list = new List<Image>();
-		list.Add(GameObject.Find("/Canvas/bar-TARGET").GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/target player score 1P").GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/target player score 2P").GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/target player score 3P").GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/target player score 4P").GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/control Green").GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/taget attempts number").GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/target distance").GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/Information bar 01").GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/Continue").GetComponent<Image>());
-		list.Add(this.waitLoading.GetComponent<Image>());
-		list.Add(GameObject.Find("/Canvas/target player score").GetComponent<Image>());
-		List<string> list2 = new List<string>();
-		List<Sprite> list3 = new List<Sprite>();
-		list2.Add(str + "bar-TARGET");
-		list2.Add(str + "target player score 1P");
-		list2.Add(str + "target player score 2P");
-		list2.Add(str + "target player score 3P");
-		list2.Add(str + "target player score 4P");
-		list2.Add(str + "control Green");
-		list2.Add(str + "attempts number_02");
-		list2.Add(str + "target distance");
-		list2.Add(str + "Information bar 01");
-		list2.Add(str + "Continue");
-		list2.Add(str + "loading bar");
-		list2.Add(str + "target score_02");
-		for (int i = 0; i < list2.Count; i++)
+		List<Image> images = new List<Image>();
+		images.Add(GameObject.Find("/Canvas/bar-TARGET").GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/target player score 1P").GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/target player score 2P").GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/target player score 3P").GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/target player score 4P").GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/control Green").GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/taget attempts number").GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/target distance").GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/Information bar 01").GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/Continue").GetComponent<Image>());
+		images.Add(this.waitLoading.GetComponent<Image>());
+		images.Add(GameObject.Find("/Canvas/target player score").GetComponent<Image>());
+		List<string> paths = new List<string>();
+		List<Sprite> sprites = new List<Sprite>();
+		paths.Add(folder + "bar-TARGET");
+		paths.Add(folder + "target player score 1P");
+		paths.Add(folder + "target player score 2P");
+		paths.Add(folder + "target player score 3P");
+		paths.Add(folder + "target player score 4P");
+		paths.Add(folder + "control Green");
+		paths.Add(folder + "attempts number_02");
+		paths.Add(folder + "target distance");
+		paths.Add(folder + "Information bar 01");
+		paths.Add(folder + "Continue");
+		paths.Add(folder + "loading bar");
+		paths.Add(folder + "target score_02");
+		for (int i = 0; i < paths.Count; i++)
 		{
-			list3.Add(Resources.Load<Sprite>(list2[i]));
+			sprites.Add(Resources.Load<Sprite>(paths[i]));
 		}
-		for (int j = 0; j < list.Count; j++)
+		for (int j = 0; j < images.Count; j++)
 		{
-			list[j].sprite = list3[j];
+			images[j].sprite = sprites[j];
 		}
 	}
 
@@ -868,10 +868,10 @@ public class TargetPlayManager2 : MonoBehaviour
 	private void InitPlayer()
 	{
 		this._ball_renderer.material = this.list_ball_material[this.nowPlayer];
-		int num = this._gameManagerScript.targetScore.playerCount - 1;
+		int boardIndex = this._gameManagerScript.targetScore.playerCount - 1;
 		for (int i = 0; i < this.list_player_score_board.Count; i++)
 		{
-			if (i == num)
+			if (i == boardIndex)
 			{
 				this.list_player_score_board[i].SetActive(true);
 			}
@@ -882,10 +882,10 @@ public class TargetPlayManager2 : MonoBehaviour
 		}
 		for (int j = 0; j < this.list_player_score.Count; j++)
 		{
-			List<Text> list = this.list_player_score[j];
-			for (int k = 0; k < list.Count; k++)
+			List<Text> texts = this.list_player_score[j];
+			for (int k = 0; k < texts.Count; k++)
 			{
-				list[k].text = string.Empty;
+				texts[k].text = string.Empty;
 			}
 		}
 		for (int l = 0; l < this._gameManagerScript.targetScore.players.Length; l++)
@@ -1011,9 +1011,9 @@ public class TargetPlayManager2 : MonoBehaviour
 	private void SetPlayScore(int score, int totalScore)
 	{
 		this.list_player_score[this.nowPlayer][this.nowDist].text = string.Format("{0}", score);
-		List<Text> list = this.list_player_score[this.nowPlayer];
-		int index = list.Count - 1;
-		list[index].text = string.Format("{0}", totalScore);
+		List<Text> texts = this.list_player_score[this.nowPlayer];
+		int index = texts.Count - 1;
+		texts[index].text = string.Format("{0}", totalScore);
 	}
 
 	public void StartCheck()
@@ -1236,26 +1236,26 @@ public class TargetPlayManager2 : MonoBehaviour
 
 	public void StopCheck()
 	{
-		int num = 0;
-		int num2 = 0;
+		int distanceScore = 0;
+		int totalScore = 0;
 		// StartCheck has already decremented attempt, so each putt lands at the index of the
 		// attempts still left. With 3 attempts, the first putt is stored at index 2 and the last
 		// at index 0.
 		this._gameManagerScript.targetScore.players[this.nowPlayer].score[this.nowDist][this._gameManagerScript.targetScore.players[this.nowPlayer].attempt] = this.nowScore;
-		// num becomes this player's sum at the current distance and num2 their running total over
+		// distanceScore becomes this player's sum at the current distance and totalScore their running total over
 		// every distance. Both are recomputed from the stored scores rather than accumulated.
 		for (int i = 0; i < this._gameManagerScript.targetScore.players[this.nowPlayer].score[this.nowDist].Length; i++)
 		{
-			num += this._gameManagerScript.targetScore.players[this.nowPlayer].score[this.nowDist][i];
+			distanceScore += this._gameManagerScript.targetScore.players[this.nowPlayer].score[this.nowDist][i];
 		}
 		for (int j = 0; j < this._gameManagerScript.targetScore.players[this.nowPlayer].score.Count; j++)
 		{
 			for (int k = 0; k < this._gameManagerScript.targetScore.players[this.nowPlayer].score[j].Length; k++)
 			{
-				num2 += this._gameManagerScript.targetScore.players[this.nowPlayer].score[j][k];
+				totalScore += this._gameManagerScript.targetScore.players[this.nowPlayer].score[j][k];
 			}
 		}
-		this.SetPlayScore(num, num2);
+		this.SetPlayScore(distanceScore, totalScore);
 		// Zero attempts left ends this player's turn at this distance. Otherwise the same player
 		// putts again and only the prompt restarts.
 		if (this._gameManagerScript.targetScore.players[this.nowPlayer].attempt == 0)
@@ -1343,36 +1343,36 @@ public class TargetPlayManager2 : MonoBehaviour
 	{
 		if (this.bGameOver)
 		{
-			List<int> list = new List<int>();
-			List<int> list2 = new List<int>();
+			List<int> rankedPlayers = new List<int>();
+			List<int> totals = new List<int>();
 			for (int i = 0; i < this.list_player_score.Count; i++)
 			{
 				if (this._gameManagerScript.targetScore.players[i].bPlay)
 				{
 					// The final ranking reads each total back from the on-screen total text. A
 					// player who is not playing gets -1, so they sort below everyone.
-					list2.Add(int.Parse(this.list_player_score[i][this.list_player_score[i].Count - 1].text.ToString()));
+					totals.Add(int.Parse(this.list_player_score[i][this.list_player_score[i].Count - 1].text.ToString()));
 				}
 				else
 				{
-					list2.Add(-1);
+					totals.Add(-1);
 				}
 			}
 			// Sort followed by Reverse gives the totals in descending order.
-			list2.Sort();
-			list2.Reverse();
-			for (int j = 0; j < list2.Count; j++)
+			totals.Sort();
+			totals.Reverse();
+			for (int j = 0; j < totals.Count; j++)
 			{
 				for (int k = 0; k < this.list_player_score.Count; k++)
 				{
-					int num = -1;
+					int total = -1;
 					if (this._gameManagerScript.targetScore.players[k].bPlay)
 					{
-						num = int.Parse(this.list_player_score[k][this.list_player_score[k].Count - 1].text.ToString());
+						total = int.Parse(this.list_player_score[k][this.list_player_score[k].Count - 1].text.ToString());
 					}
-					if (num > -1 && num == list2[j])
+					if (total > -1 && total == totals[j])
 					{
-						list.Add(k);
+						rankedPlayers.Add(k);
 						// The matched total is overwritten with "-1" so a tied total cannot pick
 						// the same player twice. Ties are ranked by lower player index first.
 						this.list_player_score[k][this.list_player_score[k].Count - 1].text = "-1";
@@ -1380,36 +1380,36 @@ public class TargetPlayManager2 : MonoBehaviour
 					}
 				}
 			}
-			for (int l = 0; l < list.Count; l++)
+			for (int l = 0; l < rankedPlayers.Count; l++)
 			{
-				int num2 = 0;
+				int totalScore = 0;
 				// Count - 1 leaves out the total column, so only the five distance rows get
 				// per-distance sums. The total goes in the last cell.
 				for (int m = 0; m < this.list_score_board[l].Count - 1; m++)
 				{
-					int num3 = 0;
-					for (int n = 0; n < this._gameManagerScript.targetScore.players[list[l]].score[m].Length; n++)
+					int distanceScore = 0;
+					for (int n = 0; n < this._gameManagerScript.targetScore.players[rankedPlayers[l]].score[m].Length; n++)
 					{
-						num3 += this._gameManagerScript.targetScore.players[list[l]].score[m][n];
+						distanceScore += this._gameManagerScript.targetScore.players[rankedPlayers[l]].score[m][n];
 					}
-					num2 += num3;
-					this.list_score_board[l][m].text = num3.ToString();
+					totalScore += distanceScore;
+					this.list_score_board[l][m].text = distanceScore.ToString();
 				}
-				this.list_score_board[l][this.list_score_board[l].Count - 1].text = num2.ToString();
+				this.list_score_board[l][this.list_score_board[l].Count - 1].text = totalScore.ToString();
 				// The ranking ball uses the sprite for the player's own slot, not for the rank
 				// position.
-				this.list_lank_ball[l].sprite = this.list_lank_ball_img[list[l]];
+				this.list_lank_ball[l].sprite = this.list_lank_ball_img[rankedPlayers[l]];
 				this.list_lank_ball[l].enabled = true;
 			}
 			// Rows beyond the number of ranked players are blanked and their balls hidden.
-			for (int num4 = list.Count; num4 < 4; num4++)
+			for (int row = rankedPlayers.Count; row < 4; row++)
 			{
-				for (int num5 = 0; num5 < this.list_score_board[num4].Count; num5++)
+				for (int col = 0; col < this.list_score_board[row].Count; col++)
 				{
-					this.list_score_board[num4][num5].text = string.Empty;
+					this.list_score_board[row][col].text = string.Empty;
 				}
-				this.list_score_board[num4][this.list_score_board[num4].Count - 1].text = string.Empty;
-				this.list_lank_ball[num4].enabled = false;
+				this.list_score_board[row][this.list_score_board[row].Count - 1].text = string.Empty;
+				this.list_lank_ball[row].enabled = false;
 			}
 			// The play-time score board is hidden once the ranking board is filled.
 			this.list_player_score_board[this._gameManagerScript.targetScore.playerCount - 1].SetActive(false);
