@@ -241,8 +241,7 @@ public class TargetPlayManager2 : MonoBehaviour
 			this.list_player_score.Add(texts);
 			this.list_player_rect.Add(rects);
 		}
-		GameObject gameObject3 = GameObject.Find("/Canvas/txt target player score/target player score bar");
-		this.now_player_rect = gameObject3.GetComponent<RectTransform>();
+		this.now_player_rect = GameObject.Find("/Canvas/txt target player score/target player score bar").GetComponent<RectTransform>();
 		this.parent_player_score = GameObject.Find("/Canvas/txt target player score");
 		Sprite sprite = Resources.Load<Sprite>("UI/taget attempts number ball off 2");
 		this.sp_attempt_ball.Add(sprite);
@@ -252,8 +251,7 @@ public class TargetPlayManager2 : MonoBehaviour
 		for (int l = 0; l < count; l++)
 		{
 			string path = string.Format("/Canvas/taget attempts number/taget attempts number ball {0}", l + 1);
-			GameObject gameObject4 = GameObject.Find(path);
-			this.list_player_attempt.Add(gameObject4.GetComponent<Image>());
+			this.list_player_attempt.Add(GameObject.Find(path).GetComponent<Image>());
 		}
 		this.text_green = GameObject.Find("/Canvas/control Green/direction text").transform.GetComponent<Text>();
 		this.target_score = GameObject.Find("/Canvas/target");
@@ -1012,8 +1010,7 @@ public class TargetPlayManager2 : MonoBehaviour
 	{
 		this.list_player_score[this.nowPlayer][this.nowDist].text = string.Format("{0}", score);
 		List<Text> texts = this.list_player_score[this.nowPlayer];
-		int index = texts.Count - 1;
-		texts[index].text = string.Format("{0}", totalScore);
+		texts[texts.Count - 1].text = string.Format("{0}", totalScore);
 	}
 
 	public void StartCheck()
