@@ -1348,7 +1348,7 @@ public class TargetPlayManager2 : MonoBehaviour
 				{
 					// The final ranking reads each total back from the on-screen total text. A
 					// player who is not playing gets -1, so they sort below everyone.
-					totals.Add(int.Parse(this.list_player_score[i][this.list_player_score[i].Count - 1].text.ToString()));
+					totals.Add(int.Parse(this.list_player_score[i][this.list_player_score[i].Count - 1].text));
 				}
 				else
 				{
@@ -1365,7 +1365,7 @@ public class TargetPlayManager2 : MonoBehaviour
 					int total = -1;
 					if (this._gameManagerScript.targetScore.players[k].bPlay)
 					{
-						total = int.Parse(this.list_player_score[k][this.list_player_score[k].Count - 1].text.ToString());
+						total = int.Parse(this.list_player_score[k][this.list_player_score[k].Count - 1].text);
 					}
 					if (total > -1 && total == totals[j])
 					{
