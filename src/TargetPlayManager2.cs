@@ -1020,7 +1020,7 @@ public class TargetPlayManager2 : MonoBehaviour
 		this.minDistance = 1000f;
 		base.StopCoroutine("BlinkDistance");
 		this.obj_goal.GetComponent<Image>().color = Color.white;
-		GUITween.ScaleTo(this.obj_goal, new Vector3(1f, 1f, 1f), 0.1f);
+		iTween.ScaleTo(this.obj_goal, new Vector3(1f, 1f, 1f), 0.1f);
 		this.HideGrid();
 		this.list_player_score_board[this._gameManagerScript.targetScore.playerCount - 1].SetActive(false);
 		this.parent_player_score.SetActive(false);
@@ -1143,24 +1143,24 @@ public class TargetPlayManager2 : MonoBehaviour
 		if (this._ball_scpt.bHoleIn)
 		{
 			this.obj_point.SetActive(true);
-			GUITween.MoveAdd(this.obj_point, new Vector3(0f, -moveDist, 0f), 0.5f);
+			iTween.MoveAdd(this.obj_point, new Vector3(0f, -moveDist, 0f), 0.5f);
 			yield return new WaitForSeconds(0.5f);
-			GUITween.PunchScale(this.obj_text_point, new Vector3(1.5f, 1.5f, 1f), 1f);
+			iTween.PunchScale(this.obj_text_point, new Vector3(1.5f, 1.5f, 1f), 1f);
 			yield return new WaitForSeconds(1f);
 			yield return new WaitForSeconds(2f);
 		}
 		else if (this.nowScore > 0)
 		{
 			this.obj_point.SetActive(true);
-			GUITween.MoveAdd(this.obj_point, new Vector3(0f, -moveDist, 0f), 0.5f);
+			iTween.MoveAdd(this.obj_point, new Vector3(0f, -moveDist, 0f), 0.5f);
 			yield return new WaitForSeconds(0.5f);
-			GUITween.PunchScale(this.obj_text_point, new Vector3(1.3f, 1.3f, 1f), 1f);
+			iTween.PunchScale(this.obj_text_point, new Vector3(1.3f, 1.3f, 1f), 1f);
 			yield return new WaitForSeconds(1f);
 		}
 		else
 		{
 			this.obj_point.SetActive(true);
-			GUITween.MoveAdd(this.obj_point, new Vector3(0f, -moveDist, 0f), 0.5f);
+			iTween.MoveAdd(this.obj_point, new Vector3(0f, -moveDist, 0f), 0.5f);
 			yield return new WaitForSeconds(1f);
 		}
 		float duration = 1f;
@@ -1188,7 +1188,7 @@ public class TargetPlayManager2 : MonoBehaviour
 		}
 		this.player_image.sprite = this.list_player_sprite[this.nowPlayer][0];
 		this.obj_goal.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
-		GUITween.ScaleTo(this.obj_goal, GUITween.Hash(new object[]
+		iTween.ScaleTo(this.obj_goal, iTween.Hash(new object[]
 		{
 			"scale",
 			new Vector3(1f, 1f, 1f),
@@ -1199,7 +1199,7 @@ public class TargetPlayManager2 : MonoBehaviour
 			"delay",
 			0,
 			"easeType",
-			GUITween.EaseType.spring,
+			iTween.EaseType.spring,
 			"ignoretimescale",
 			true
 		}));
@@ -1211,10 +1211,10 @@ public class TargetPlayManager2 : MonoBehaviour
 		{
 			yield return new WaitForSeconds(0.5f);
 			this.obj_goal.GetComponent<Image>().color = Color.yellow;
-			GUITween.ScaleTo(this.obj_goal, new Vector3(toScale, toScale, toScale), 0.2f);
+			iTween.ScaleTo(this.obj_goal, new Vector3(toScale, toScale, toScale), 0.2f);
 			yield return new WaitForSeconds(0.5f);
 			this.obj_goal.GetComponent<Image>().color = Color.white;
-			GUITween.ScaleTo(this.obj_goal, new Vector3(1f, 1f, 1f), 0.2f);
+			iTween.ScaleTo(this.obj_goal, new Vector3(1f, 1f, 1f), 0.2f);
 		}
 	}
 

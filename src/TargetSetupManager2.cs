@@ -338,13 +338,13 @@ public class TargetSetupManager2 : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
 
         objAdText.transform.localRotation =  Quaternion.Euler(Vector3.zero);
-        GUITween.RotateAdd(objAdText, new Vector3(0, 0, 3600), spinTime);
-        GUITween.ScaleTo(objAdText, new Vector3(1, 1, 1), spinTime);
+        iTween.RotateAdd(objAdText, new Vector3(0, 0, 3600), spinTime);
+        iTween.ScaleTo(objAdText, new Vector3(1, 1, 1), spinTime);
 
         yield return new WaitForSeconds(spinTime);
 
         objAdExplosion.transform.localScale = new Vector3(1f, 1f, 1f);
-        GUITween.PunchScale(objAdExplosion, new Vector3(1, 1, 1), punchTime+0.8f);
+        iTween.PunchScale(objAdExplosion, new Vector3(1, 1, 1), punchTime+0.8f);
 
         yield return new WaitForSeconds(punchTime);
 
@@ -354,9 +354,9 @@ public class TargetSetupManager2 : MonoBehaviour
             while(titleCnt > 0)
             {
                 yield return new WaitForSeconds(0.5f);
-                GUITween.ScaleTo(objAdTitle, new Vector3(toScale, toScale, toScale), 0.2f);
+                iTween.ScaleTo(objAdTitle, new Vector3(toScale, toScale, toScale), 0.2f);
                 yield return new WaitForSeconds(0.5f);
-                GUITween.ScaleTo(objAdTitle, new Vector3(1f, 1f, 1f), 0.2f);
+                iTween.ScaleTo(objAdTitle, new Vector3(1f, 1f, 1f), 0.2f);
                 titleCnt--;
             }
             yield return new WaitForSeconds(10f);

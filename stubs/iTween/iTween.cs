@@ -1,4 +1,4 @@
-// Stand-in for the tween library that the Unity project used, written for the console host.
+// Stand-in for iTween, the tween library that the Unity project used, written for the console host.
 // It has only the calls the game's scripts make: ScaleTo (Vector3 and Hashtable forms), MoveAdd,
 // RotateAdd, PunchScale, Hash and EaseType. Each call adds a small runner component to the target
 // that animates it over game time (Time.deltaTime) in Update and removes itself when done.
@@ -9,7 +9,7 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
-public class GUITween
+public class iTween
 {
     public enum EaseType { linear, spring }
 
@@ -19,13 +19,13 @@ public class GUITween
     private static readonly ConditionalWeakTable<GameObject, Runner> scaleRunners =
         new ConditionalWeakTable<GameObject, Runner>();
 
-    private GUITween() { }
+    private iTween() { }
 
     /// <summary>Builds a Hashtable from alternating key/value arguments.</summary>
     public static Hashtable Hash(params object[] args)
     {
         if (args == null || args.Length % 2 != 0)
-            throw new ArgumentException("GUITween.Hash needs key/value pairs");
+            throw new ArgumentException("iTween.Hash needs key/value pairs");
         Hashtable table = new Hashtable(args.Length / 2);
         for (int i = 0; i < args.Length; i += 2)
             table[args[i]] = args[i + 1];
@@ -62,10 +62,10 @@ public class GUITween
                         : (EaseType)value;
                     break;
                 case "islocal": case "ignoretimescale": break;
-                default: throw new ArgumentException("GUITween.ScaleTo: unsupported key '" + key + "'");
+                default: throw new ArgumentException("iTween.ScaleTo: unsupported key '" + key + "'");
             }
         }
-        if (!hasScale) throw new ArgumentException("GUITween.ScaleTo needs a 'scale'");
+        if (!hasScale) throw new ArgumentException("iTween.ScaleTo needs a 'scale'");
         Launch(target, Kind.ScaleTo, scale, time, delay, ease);
     }
 
