@@ -724,7 +724,7 @@ public class MatchPlayManager : MonoBehaviour
 
     private void SetScoreCard(bool bShowUI)
     {
-        m_courseName.text = SelectMatchPlayManager.m_currentCourseName.ToString();
+        m_courseName.text = SelectMatchPlayManager.m_currentCourseName;
 
         for (int i = 0; i < 18; i++)
         {
@@ -2529,7 +2529,7 @@ public class MatchPlayManager : MonoBehaviour
                 {
                     // Heights are relative to the ball and scaled by m_linesGapY (30) units per
                     // metre, so a 0.1 m rise draws 3 units up.
-                    float yPosBase = (float)(m_lineList[i].y - userPos.y);
+                    float yPosBase = m_lineList[i].y - userPos.y;
                     float yPos = yPosBase * m_linesGapY;
                     
                     Vector2 newSizePos = new Vector2(xPos + (xGap * i), yPos);
@@ -2633,7 +2633,7 @@ public class MatchPlayManager : MonoBehaviour
                 float xGap = 300 / (float)m_lineList.Count;
                 float xPos = -150f;
 
-                float yPosBase = (float)(m_lineList[flagVerticalIndex].y - userPos.y);
+                float yPosBase = m_lineList[flagVerticalIndex].y - userPos.y;
                 float yPos = yPosBase * m_linesGapY;
 
                 Vector2 newSizePos = new Vector2(xPos + (xGap * flagVerticalIndex), yPos + 15); //15 = 깃발 bar height
