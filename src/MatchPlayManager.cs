@@ -728,8 +728,6 @@ public class MatchPlayManager : MonoBehaviour
 
         for (int i = 0; i < 18; i++)
         {
-            int currentHole = (i + 1);
-
             if (m_bUserParNum)
             {
                 m_ParLines[i].text = SelectMatchPlayManager.m_holeList[i].m_parNum.ToString();
@@ -1402,8 +1400,7 @@ public class MatchPlayManager : MonoBehaviour
 
                 Vector3 userAddPos = _hole_up.transform.position - m_currentUser.m_golfUser.m_lastPosition;
                 userAddPos.Normalize();
-                float userAdd = 1.2f;
-                m_currentUser.m_golfUser.m_lastPosition += userAddPos * userAdd;
+                m_currentUser.m_golfUser.m_lastPosition += userAddPos * 1.2f;
                 m_currentUser.m_golfUser.m_remainDist = Vector3.Distance(m_currentUser.m_golfUser.m_lastPosition, _hole_up.transform.position);
             }
 
@@ -1835,8 +1832,7 @@ public class MatchPlayManager : MonoBehaviour
             // m_users[0..3] safely.
             m_users[i].m_golfUser = SelectMatchPlayManager.getUserForCurrentHole(i + 1);
 
-            int ctrlNum = (i + 1);
-            string tmpPlayerObjPath = "GAMEPLAY_PUTTINGMATCH/USERS/Player" + ctrlNum.ToString();
+            string tmpPlayerObjPath = "GAMEPLAY_PUTTINGMATCH/USERS/Player" + (i + 1).ToString();
             m_users[i].m_player = GameObject.Find(tmpPlayerObjPath);
 
             switch ((i + 1))
@@ -1863,9 +1859,7 @@ public class MatchPlayManager : MonoBehaviour
             m_users[i].m_golfUser.m_lastPosition = m_users[i].m_teePosition.transform.position;
             m_users[i].m_golfUser.m_remainDist = Vector3.Distance(m_users[i].m_golfUser.m_lastPosition, _hole_up.transform.position);
 
-            string tmpShotObjPath = tmpPlayerObjPath + "/Shot";
-            GameObject shotObj = GameObject.Find(tmpShotObjPath);
-            m_users[i].m_shotText = shotObj.GetComponent<Text>();
+            m_users[i].m_shotText = GameObject.Find(tmpPlayerObjPath + "/Shot").GetComponent<Text>();
 
             // The starting shot number treats the ball as already on the green in regulation. Par
             // 3 starts at 1, par 4 at 2 and par 5 at 3, so the first putt makes it par minus 1.
@@ -1917,9 +1911,7 @@ public class MatchPlayManager : MonoBehaviour
                 m_users[i].m_shotText.text = notUseParShow.ToString();
             }
 
-            string tmpScoreObjPath = tmpPlayerObjPath + "/Score";
-            GameObject scoreObj = GameObject.Find(tmpScoreObjPath);
-            m_users[i].m_scoreText = scoreObj.GetComponent<Text>();
+            m_users[i].m_scoreText = GameObject.Find(tmpPlayerObjPath + "/Score").GetComponent<Text>();
             m_users[i].m_scoreText.text = "0";
 
             m_users[i].m_player.SetActive(false);
@@ -2188,8 +2180,7 @@ public class MatchPlayManager : MonoBehaviour
             // The offset is measured in cup widths using bounds extents.x, which is half the cup's
             // width. A 0.175 m offset with a 0.05 m extent gives 3 icons; truncation toward zero
             // means under one unit shows only the centre cup.
-            float calcValue = truePosSelf / m_holeCupWidth;
-            int graphCupVal = (int)calcValue;
+            int graphCupVal = (int)(truePosSelf / m_holeCupWidth);
 
             string pgHoleCupRight = "PGArrow/PGHoleCupRight/";
             string pgHoleCupLeft = "PGArrow/PGHoleCupLeft/";
@@ -2517,7 +2508,6 @@ public class MatchPlayManager : MonoBehaviour
 
             if (m_lineList.Count > 1)
             {
-                Vector3 holePos = _hole_up.transform.position;
                 Vector3 userPos = m_currentUser.m_golfUser.m_lastPosition;
 
                 // The side-view profile spreads the samples across 300 UI units starting at -150.
@@ -2557,7 +2547,6 @@ public class MatchPlayManager : MonoBehaviour
             m_lineList.Clear();
 
             int flagVerticalIndex = 0;
-            Vector3 FlagVerticalPos = new Vector3(0f, 0f, 0f);
             Vector3 checkProvideDir = holePos - userPos;
             checkProvideDir.Normalize();
             // The sampling step is distance/80. For example, at 8 m it is 0.1 m.
@@ -2591,15 +2580,13 @@ public class MatchPlayManager : MonoBehaviour
                     // therefore never exceeds the 500 pooled markers.
                     if (hit.collider.gameObject.name == "Green")
                     {
-                        Vector3 tmpHitPoint = new Vector3(hit.point.x, hit.point.y, hit.point.z);
-                        m_lineList.Add(tmpHitPoint);
+                        m_lineList.Add(new Vector3(hit.point.x, hit.point.y, hit.point.z));
                         flagGreenChk = true;
                     }
 
                     if (hit.collider.gameObject.name == "HOLE_CUP_IN")
                     {
                         flagVerticalIndex = m_lineList.Count;
-                        FlagVerticalPos = new Vector3(hit.point.x, hit.point.y, hit.point.z);
                         flagVerticalChk = true;
                     }
 
