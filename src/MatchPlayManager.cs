@@ -1021,7 +1021,7 @@ public class MatchPlayManager : MonoBehaviour
     private CUser getPlayerForDist(bool bFirstCall)
     {
         bool bEnd = true;
-        int retValue = 0;
+        int nextUserIndex = 0;
         float maxRemainDist = 0.0f;
         int minFirstShotOrder = 1000;
 
@@ -1098,11 +1098,11 @@ public class MatchPlayManager : MonoBehaviour
                     });
 
                     int orderByScore = 0;
-                    foreach (CUserSort comSort in listForSortUser)
+                    foreach (CUserSort sortUser in listForSortUser)
                     {
                         orderByScore++;
-                        m_users[comSort.m_index].m_firstShotOrder = orderByScore;
-                        m_users[comSort.m_index].m_firstShotOrderBackup = orderByScore;
+                        m_users[sortUser.m_index].m_firstShotOrder = orderByScore;
+                        m_users[sortUser.m_index].m_firstShotOrderBackup = orderByScore;
                     }
                     // This leaves the while loop once an order has been assigned.
                     break;
@@ -1119,7 +1119,7 @@ public class MatchPlayManager : MonoBehaviour
             {
                 if (minFirstShotOrder > m_users[i].m_firstShotOrder)
                 {
-                    retValue = i;
+                    nextUserIndex = i;
                     minFirstShotOrder = m_users[i].m_firstShotOrder;
                 }
             }
@@ -1142,7 +1142,7 @@ public class MatchPlayManager : MonoBehaviour
 
                     if (maxRemainDist < m_users[i].m_golfUser.m_remainDist)
                     {
-                        retValue = i;
+                        nextUserIndex = i;
                         maxRemainDist = m_users[i].m_golfUser.m_remainDist;
                     }
                 }
@@ -1159,11 +1159,11 @@ public class MatchPlayManager : MonoBehaviour
         {
             // -1 marks the first shot as used, so the order rule never picks this user again on
             // this hole.
-            m_users[retValue].m_firstShotOrder = -1;
+            m_users[nextUserIndex].m_firstShotOrder = -1;
             // The outgoing current user is recorded here, before the switch, so a mulligan replays
             // the shot that was just taken.
             m_preUserForMulligan = m_currentUser;
-            return m_users[retValue];
+            return m_users[nextUserIndex];
         }
     }
 
@@ -1398,9 +1398,9 @@ public class MatchPlayManager : MonoBehaviour
                 m_currentUser.m_golfUser.m_lastPosition = new Vector3(m_greenOutPos.x, m_greenOutPos.y, m_greenOutPos.z);
                 m_greenOutPos = new Vector3(0, 0, 0);
 
-                Vector3 userAddPos = _hole_up.transform.position - m_currentUser.m_golfUser.m_lastPosition;
-                userAddPos.Normalize();
-                m_currentUser.m_golfUser.m_lastPosition += userAddPos * 1.2f;
+                Vector3 toHoleDir = _hole_up.transform.position - m_currentUser.m_golfUser.m_lastPosition;
+                toHoleDir.Normalize();
+                m_currentUser.m_golfUser.m_lastPosition += toHoleDir * 1.2f;
                 m_currentUser.m_golfUser.m_remainDist = Vector3.Distance(m_currentUser.m_golfUser.m_lastPosition, _hole_up.transform.position);
             }
 
@@ -1863,19 +1863,19 @@ public class MatchPlayManager : MonoBehaviour
 
             // The starting shot number treats the ball as already on the green in regulation. Par
             // 3 starts at 1, par 4 at 2 and par 5 at 3, so the first putt makes it par minus 1.
-            int firstNotUseParMinimumNum = -3;
+            int firstShotNum = -3;
             if (m_bUserParNum)
             {
                 switch (SelectMatchPlayManager.getParNumForCurrentHole())
                 {
                     case 3:
-                        firstNotUseParMinimumNum = 1;
+                        firstShotNum = 1;
                         break;
                     case 4:
-                        firstNotUseParMinimumNum = 2;
+                        firstShotNum = 2;
                         break;
                     case 5:
-                        firstNotUseParMinimumNum = 3;
+                        firstShotNum = 3;
                         break;
                 }
             }
@@ -1886,22 +1886,22 @@ public class MatchPlayManager : MonoBehaviour
             {
                 if (m_users[i].m_golfUser.m_remainDist >= 13f)
                 {
-                    firstNotUseParMinimumNum = -3;
+                    firstShotNum = -3;
                 }
                 else
                 {
-                    firstNotUseParMinimumNum = -2;
+                    firstShotNum = -2;
                 }
             }
 
-            m_users[i].m_golfUser.m_currentShotNum = firstNotUseParMinimumNum;
+            m_users[i].m_golfUser.m_currentShotNum = firstShotNum;
             // This start value is kept separately, because the displayed count is always
             // currentShotNum plus its absolute value.
-            m_users[i].m_golfUser.m_firstShotNumForNotUseParNum = firstNotUseParMinimumNum;
+            m_users[i].m_golfUser.m_firstShotNumForNotUseParNum = firstShotNum;
 
             if (m_bUserParNum)
             {
-                m_users[i].m_shotText.text = firstNotUseParMinimumNum.ToString();
+                m_users[i].m_shotText.text = firstShotNum.ToString();
             }
             else
             {
@@ -2172,15 +2172,15 @@ public class MatchPlayManager : MonoBehaviour
         else
         {
             // Distance from the hole to the last stop position, which is the radius of the arc.
-            float distForZeroSel = Vector3.Distance(_hole_up.transform.position, m_currentUser.m_golfUser.m_lastPosition);
+            float distToHole = Vector3.Distance(_hole_up.transform.position, m_currentUser.m_golfUser.m_lastPosition);
             // This is the arc length at the hole for the aim angle, 2*pi*r*angle/360. For example,
             // 5 m and 2 degrees give about 0.175 m.
-            float truePosSelf = (2 * 3.14152f * distForZeroSel * m_anglePG) / 360.0f;
-            Debug.Log("distForZeroSel : " + truePosSelf.ToString());
+            float aimOffset = (2 * 3.14152f * distToHole * m_anglePG) / 360.0f;
+            Debug.Log("distForZeroSel : " + aimOffset.ToString());
             // The offset is measured in cup widths using bounds extents.x, which is half the cup's
             // width. A 0.175 m offset with a 0.05 m extent gives 3 icons; truncation toward zero
             // means under one unit shows only the centre cup.
-            int graphCupVal = (int)(truePosSelf / m_holeCupWidth);
+            int graphCupVal = (int)(aimOffset / m_holeCupWidth);
 
             string pgHoleCupRight = "PGArrow/PGHoleCupRight/";
             string pgHoleCupLeft = "PGArrow/PGHoleCupLeft/";
@@ -2547,8 +2547,8 @@ public class MatchPlayManager : MonoBehaviour
             m_lineList.Clear();
 
             int flagVerticalIndex = 0;
-            Vector3 checkProvideDir = holePos - userPos;
-            checkProvideDir.Normalize();
+            Vector3 stepDir = holePos - userPos;
+            stepDir.Normalize();
             // The sampling step is distance/80. For example, at 8 m it is 0.1 m.
             float oneLineMeter = dist / 4f;
             oneLineMeter = oneLineMeter / 20f;
@@ -2563,7 +2563,7 @@ public class MatchPlayManager : MonoBehaviour
 
             Debug.Log("=== oneLineMeter : " + oneLineMeter.ToString());
 
-            checkProvideDir = checkProvideDir * oneLineMeter;
+            stepDir = stepDir * oneLineMeter;
             bool flagVerticalChk = false;
             bool flagGreenChk = false;
 
@@ -2572,7 +2572,7 @@ public class MatchPlayManager : MonoBehaviour
             {
                 // Each ray starts 10 m above the next step point and casts straight down, so it
                 // hits the top surface under that point.
-                Vector3 nextPosition = checkPosition + new Vector3(checkProvideDir.x, checkProvideDir.y + 10, checkProvideDir.z);
+                Vector3 nextPosition = checkPosition + new Vector3(stepDir.x, stepDir.y + 10, stepDir.z);
                 RaycastHit hit;
                 if (Physics.Raycast(new Ray(nextPosition, Vector3.down), out hit, Mathf.Infinity))
                 {
@@ -2600,8 +2600,8 @@ public class MatchPlayManager : MonoBehaviour
                     // it.
                     if (flagVerticalChk)
                     {
-                        float testVerticalDist = Vector3.Distance(holePos, new Vector3(hit.point.x, hit.point.y, hit.point.z));
-                        if (testVerticalDist > 1.0f)
+                        float distFromHole = Vector3.Distance(holePos, new Vector3(hit.point.x, hit.point.y, hit.point.z));
+                        if (distFromHole > 1.0f)
                         {
                             break;
                         }
