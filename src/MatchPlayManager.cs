@@ -140,7 +140,7 @@ public class MatchPlayManager : MonoBehaviour
 
     private bool m_bPuttingGuide = true;
     private bool m_bPuttingGuideMeshRender = false;
-    private float m_holeCupWidth = 10;
+    private float m_holeCupHalfWidth = 10;
     private List<GameObject> m_PuttingGuideArray = new List<GameObject>();
     private List<Material> list_ball_material = new List<Material>();
     public Text m_PGMsg = null;
@@ -2079,7 +2079,7 @@ public class MatchPlayManager : MonoBehaviour
         m_GameOver.SetActive(false);
 
         // extents.x is half the cup width, and CheckAnglePG uses it as the unit for the cup icons.
-        m_holeCupWidth = GameObject.Find("OBJ_HOLECUP").GetComponent<MeshRenderer>().bounds.extents.x;
+        m_holeCupHalfWidth = GameObject.Find("OBJ_HOLECUP").GetComponent<MeshRenderer>().bounds.extents.x;
     }
 
     private void CheckAnglePG()
@@ -2180,7 +2180,7 @@ public class MatchPlayManager : MonoBehaviour
             // The offset is measured in cup widths using bounds extents.x, which is half the cup's
             // width. A 0.175 m offset with a 0.05 m extent gives 3 icons; truncation toward zero
             // means under one unit shows only the centre cup.
-            int graphCupVal = (int)(aimOffset / m_holeCupWidth);
+            int graphCupVal = (int)(aimOffset / m_holeCupHalfWidth);
 
             string pgHoleCupRight = "PGArrow/PGHoleCupRight/";
             string pgHoleCupLeft = "PGArrow/PGHoleCupLeft/";
