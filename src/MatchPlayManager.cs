@@ -1203,22 +1203,22 @@ public class MatchPlayManager : MonoBehaviour
 
         if (pre == 1)
         {
-            SelectMatchPlayManager.m_greeSpeedValue -= 1;
+            SelectMatchPlayManager.m_greenSpeedValue -= 1;
         }
         else
         {
-            SelectMatchPlayManager.m_greeSpeedValue += 1;
+            SelectMatchPlayManager.m_greenSpeedValue += 1;
         }
 
         // The green speed is clamped to the range 0..10, which the switch in SetGreenSpeed covers.
-        if (SelectMatchPlayManager.m_greeSpeedValue <= 0)
+        if (SelectMatchPlayManager.m_greenSpeedValue <= 0)
         {
-            SelectMatchPlayManager.m_greeSpeedValue = 0;
+            SelectMatchPlayManager.m_greenSpeedValue = 0;
         }
 
-        if (SelectMatchPlayManager.m_greeSpeedValue >= 10)
+        if (SelectMatchPlayManager.m_greenSpeedValue >= 10)
         {
-            SelectMatchPlayManager.m_greeSpeedValue = 10;
+            SelectMatchPlayManager.m_greenSpeedValue = 10;
         }
 
         SetGreenSpeed();
@@ -1455,7 +1455,7 @@ public class MatchPlayManager : MonoBehaviour
         // Differences under 2 cm count as flat and get no adjustment.
         if (heightAbs < 0.02f)
         {
-            m_groundLineAngle.text = SelectMatchPlayManager.MSG_PLAT_LAND;
+            m_groundLineAngle.text = SelectMatchPlayManager.MSG_FLAT_LAND;
         }
         else if (height > 0)
         {
@@ -1588,7 +1588,7 @@ public class MatchPlayManager : MonoBehaviour
         // Index 5 is neutral (0). Each step is one unit up or down, so 0 maps to -5 and 10 to +5.
         // The 6.0 default only stays if the value is outside 0..10.
         float greenSpeedValue = 6.0f;
-        switch (SelectMatchPlayManager.m_greeSpeedValue)
+        switch (SelectMatchPlayManager.m_greenSpeedValue)
         {
             case 0:
                 greenSpeed = "-5(1.8m)";
@@ -2410,11 +2410,11 @@ public class MatchPlayManager : MonoBehaviour
         {
             int prevMulliganIndex = getIndexForPreUserForMulligan();
 
-            if (prevMulliganIndex >= 0 && m_preUserForMulligan.m_realShotNum > 0 && !m_preUserForMulligan.m_golfUser.m_isHoleOut && SelectMatchPlayManager.m_mulliganFouUser[prevMulliganIndex] > 0)
+            if (prevMulliganIndex >= 0 && m_preUserForMulligan.m_realShotNum > 0 && !m_preUserForMulligan.m_golfUser.m_isHoleOut && SelectMatchPlayManager.m_mulliganForUser[prevMulliganIndex] > 0)
             {
                 // Each mulligan uses up one from that player's allowance, kept on the match
                 // manager.
-                SelectMatchPlayManager.m_mulliganFouUser[prevMulliganIndex] -= 1;
+                SelectMatchPlayManager.m_mulliganForUser[prevMulliganIndex] -= 1;
 
                 m_currentUser = m_preUserForMulligan;
                 m_preUserForMulligan = null;

@@ -10,7 +10,7 @@ public class SelectMatchPlayManager : MonoBehaviour {
 	public enum FLAG { KOR, ENG, CHN, JPN }
 
 	public const int		m_maxUserNum = 4;
-	public const string		MSG_PLAT_LAND = "Flat";
+	public const string		MSG_FLAT_LAND = "Flat";
 	public const string		MSG_UP_LAND = "Uphill ";
 	public const string		MSG_HOLE = " HOLE";
 	public const string		MSG_HOLE_GAME = " HOLE GAME";
@@ -20,8 +20,8 @@ public class SelectMatchPlayManager : MonoBehaviour {
 	public static int		m_currentHoleNum = 1;
 	public static int		m_firstTeePos = -1;		// -1: a random tee each hole
 	public static float		m_concedeValue = 0.5f;	// metres; under MatchPlayManager's 0.7 m near-miss
-	public static int		m_greeSpeedValue = 5;	// 0..10, 5 is neutral
-	public static int[]		m_mulliganFouUser = new int[m_maxUserNum];
+	public static int		m_greenSpeedValue = 5;	// 0..10, 5 is neutral
+	public static int[]		m_mulliganForUser = new int[m_maxUserNum];
 	public static string	m_currentCourseName = "PRACTICE GREEN";
 	public static string	m_currentSceneName = "Putting PRACTICE _no weed&Mtree";
 	public static List<CHole>	m_holeList = NewHoleList();
@@ -49,7 +49,7 @@ public class SelectMatchPlayManager : MonoBehaviour {
 		m_gamePlayerNum = System.Math.Min(System.Math.Max(playerNum, 1), m_maxUserNum);
 		m_holeList = NewHoleList();
 		for (int i = 0; i < m_maxUserNum; i++) {
-			m_mulliganFouUser[i] = (i < m_gamePlayerNum) ? 1 : 0;
+			m_mulliganForUser[i] = (i < m_gamePlayerNum) ? 1 : 0;
 		}
 		goNextHole(1);
 	}

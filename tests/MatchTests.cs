@@ -128,13 +128,13 @@ public class MatchTests
 		Assert.False(g.Active(UI + "MulliganMsgBox"));
 		Assert.Equal("3", Shots(g, 1));
 		Assert.Equal("Material/ball-b", BallColour(g));
-		Assert.Equal(1, SelectMatchPlayManager.m_mulliganFouUser[0]);
+		Assert.Equal(1, SelectMatchPlayManager.m_mulliganForUser[0]);
 
 		g.Call("ShowMulliganMsgBox");
 		g.Call("OkMulligan");
 		Assert.False(g.Active(UI + "MulliganMsgBox"));
 		Assert.Equal("2", Shots(g, 1));
-		Assert.Equal(0, SelectMatchPlayManager.m_mulliganFouUser[0]);
+		Assert.Equal(0, SelectMatchPlayManager.m_mulliganForUser[0]);
 		Assert.Equal("Material/ball-w", BallColour(g));
 		Assert.True(Vector3.Distance(tee, g.Script<BallCtrl>().transform.position) < 0.01f);
 		Putt(g, 1.5f);
@@ -144,7 +144,7 @@ public class MatchTests
 		g.Call("OkMulligan");
 		Assert.Equal("3", Shots(g, 1));
 		Assert.Equal("Material/ball-b", BallColour(g));
-		Assert.Equal(0, SelectMatchPlayManager.m_mulliganFouUser[0]);
+		Assert.Equal(0, SelectMatchPlayManager.m_mulliganForUser[0]);
 		g.NoErrors();
 	}
 
