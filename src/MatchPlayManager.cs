@@ -114,7 +114,7 @@ public class MatchPlayManager : MonoBehaviour
     private GameObject m_grid = null;
     private GridController m_gridScript = null;
     private bool m_testGrid = false;
-    private bool m_bUserParNum = true;
+    private bool m_bUseParNum = true;
     private GreenMapInfo m_greenMapInfo = null;
     private GameObject m_greenTop = null;
     private GameObject m_greenLeft = null;
@@ -263,7 +263,7 @@ public class MatchPlayManager : MonoBehaviour
             case 3:
                 // A score of +3 is called double par only on a par 3 with par in use. Otherwise it
                 // is a triple bogey.
-                if (SelectMatchPlayManager.getParNumForCurrentHole() == 3 && m_bUserParNum)
+                if (SelectMatchPlayManager.getParNumForCurrentHole() == 3 && m_bUseParNum)
                 {
                     m_scoreMsgForCurrentUser = "Double Par";
                 }
@@ -274,7 +274,7 @@ public class MatchPlayManager : MonoBehaviour
                 break;
             case 4:
                 // A score of +4 is double par on a par 4, otherwise a quadruple bogey.
-                if (SelectMatchPlayManager.getParNumForCurrentHole() == 4 && m_bUserParNum)
+                if (SelectMatchPlayManager.getParNumForCurrentHole() == 4 && m_bUseParNum)
                 {
                     m_scoreMsgForCurrentUser = "Double Par";
                 }
@@ -357,7 +357,7 @@ public class MatchPlayManager : MonoBehaviour
                     this.m_DoubleBogey.Play();
                     break;
                 case 3:
-                    if (SelectMatchPlayManager.getParNumForCurrentHole() == 3 && m_bUserParNum)
+                    if (SelectMatchPlayManager.getParNumForCurrentHole() == 3 && m_bUseParNum)
                     {
                         this.m_DoublePar.Play();
                     }
@@ -367,7 +367,7 @@ public class MatchPlayManager : MonoBehaviour
                     }
                     break;
                 case 4:
-                    if (SelectMatchPlayManager.getParNumForCurrentHole() == 4 && m_bUserParNum)
+                    if (SelectMatchPlayManager.getParNumForCurrentHole() == 4 && m_bUseParNum)
                     {
                         this.m_DoublePar.Play();
                     }
@@ -728,7 +728,7 @@ public class MatchPlayManager : MonoBehaviour
 
         for (int i = 0; i < 18; i++)
         {
-            if (m_bUserParNum)
+            if (m_bUseParNum)
             {
                 m_ParLines[i].text = SelectMatchPlayManager.m_holeList[i].m_parNum.ToString();
             }
@@ -1302,7 +1302,7 @@ public class MatchPlayManager : MonoBehaviour
             {
                 m_bHoleBottom = false;
 
-                if (m_bUserParNum)
+                if (m_bUseParNum)
                 {
                     m_currentUser.m_golfUser.setScore();
                 }
@@ -1321,7 +1321,7 @@ public class MatchPlayManager : MonoBehaviour
                 m_currentUser.m_golfUser.m_currentShotNum += 1;
                 m_currentUser.m_realShotNum += 1;
 
-                if (m_bUserParNum)
+                if (m_bUseParNum)
                 {
                     m_currentUser.m_golfUser.setScore();
                 }
@@ -1334,9 +1334,9 @@ public class MatchPlayManager : MonoBehaviour
                 SetScoreMsgForCurrentUser(m_currentUser, true);
                 bNextFnc = false;
             }
-            else if (m_currentUser.m_golfUser.m_currentShotNum >= (SelectMatchPlayManager.getParNumForCurrentHole() * 2) && m_bUserParNum)
+            else if (m_currentUser.m_golfUser.m_currentShotNum >= (SelectMatchPlayManager.getParNumForCurrentHole() * 2) && m_bUseParNum)
             {
-                if (m_bUserParNum)
+                if (m_bUseParNum)
                 {
                     m_currentUser.m_golfUser.setScore();
                 }
@@ -1349,9 +1349,9 @@ public class MatchPlayManager : MonoBehaviour
                 SetScoreMsgForCurrentUser(m_currentUser, false);
                 bNextFnc = false;
             }
-            else if (m_currentUser.m_golfUser.m_currentShotNum >= 3 && m_bUserParNum == false)
+            else if (m_currentUser.m_golfUser.m_currentShotNum >= 3 && m_bUseParNum == false)
             {
-                if (m_bUserParNum)
+                if (m_bUseParNum)
                 {
                     m_currentUser.m_golfUser.setScore();
                 }
@@ -1376,7 +1376,7 @@ public class MatchPlayManager : MonoBehaviour
                 waitTime = 2.0f;
             }
 
-            if (m_bUserParNum)
+            if (m_bUseParNum)
             {
                 m_currentUser.m_shotText.text = m_currentUser.m_golfUser.m_currentShotNum.ToString();
             }
@@ -1864,7 +1864,7 @@ public class MatchPlayManager : MonoBehaviour
             // The starting shot number treats the ball as already on the green in regulation. Par
             // 3 starts at 1, par 4 at 2 and par 5 at 3, so the first putt makes it par minus 1.
             int firstShotNum = -3;
-            if (m_bUserParNum)
+            if (m_bUseParNum)
             {
                 switch (SelectMatchPlayManager.getParNumForCurrentHole())
                 {
@@ -1882,7 +1882,7 @@ public class MatchPlayManager : MonoBehaviour
 
             // Without par, the start is -3 from 13 m or more and -2 when closer. The chance cues
             // for -3, -2 and -1 depend on these negative values.
-            if (m_bUserParNum == false)
+            if (m_bUseParNum == false)
             {
                 if (m_users[i].m_golfUser.m_remainDist >= 13f)
                 {
@@ -1899,7 +1899,7 @@ public class MatchPlayManager : MonoBehaviour
             // currentShotNum plus its absolute value.
             m_users[i].m_golfUser.m_firstShotNumForNotUseParNum = firstShotNum;
 
-            if (m_bUserParNum)
+            if (m_bUseParNum)
             {
                 m_users[i].m_shotText.text = firstShotNum.ToString();
             }
@@ -2429,7 +2429,7 @@ public class MatchPlayManager : MonoBehaviour
                 m_currentUser.m_golfUser.m_lastPositionBackup = m_currentUser.m_golfUser.m_lastPosition;
                 m_currentUser.m_golfUser.m_remainDist = Vector3.Distance(m_currentUser.m_golfUser.m_lastPosition, _hole_up.transform.position);
 
-                if (m_bUserParNum)
+                if (m_bUseParNum)
                 {
                     m_currentUser.m_shotText.text = m_currentUser.m_golfUser.m_currentShotNum.ToString();
                 }

@@ -82,9 +82,9 @@ public class TargetPlayManager2 : MonoBehaviour
 
 	private List<List<Text>> list_score_board = new List<List<Text>>();
 
-	private List<Image> list_lank_ball = new List<Image>();
+	private List<Image> list_rank_ball = new List<Image>();
 
-	private List<Sprite> list_lank_ball_img = new List<Sprite>();
+	private List<Sprite> list_rank_ball_img = new List<Sprite>();
 
 	private GameObject game_over;
 
@@ -283,9 +283,9 @@ public class TargetPlayManager2 : MonoBehaviour
 			}
 			this.list_score_board.Add(texts);
 			string path = string.Format("/Canvas/target player score/target score {0} ball", n + 1);
-			this.list_lank_ball.Add(GameObject.Find(path).GetComponent<Image>());
+			this.list_rank_ball.Add(GameObject.Find(path).GetComponent<Image>());
 			path = string.Format("UI/target score {0} ball", n + 1);
-			this.list_lank_ball_img.Add(Resources.Load<Sprite>(path));
+			this.list_rank_ball_img.Add(Resources.Load<Sprite>(path));
 		}
 		this.game_over.SetActive(false);
 		this.game_continue = GameObject.Find("/Canvas/Continue");
@@ -1395,8 +1395,8 @@ public class TargetPlayManager2 : MonoBehaviour
 				this.list_score_board[l][this.list_score_board[l].Count - 1].text = totalScore.ToString();
 				// The ranking ball uses the sprite for the player's own slot, not for the rank
 				// position.
-				this.list_lank_ball[l].sprite = this.list_lank_ball_img[rankedPlayers[l]];
-				this.list_lank_ball[l].enabled = true;
+				this.list_rank_ball[l].sprite = this.list_rank_ball_img[rankedPlayers[l]];
+				this.list_rank_ball[l].enabled = true;
 			}
 			// Rows beyond the number of ranked players are blanked and their balls hidden.
 			for (int row = rankedPlayers.Count; row < 4; row++)
@@ -1406,7 +1406,7 @@ public class TargetPlayManager2 : MonoBehaviour
 					this.list_score_board[row][col].text = string.Empty;
 				}
 				this.list_score_board[row][this.list_score_board[row].Count - 1].text = string.Empty;
-				this.list_lank_ball[row].enabled = false;
+				this.list_rank_ball[row].enabled = false;
 			}
 			// The play-time score board is hidden once the ranking board is filled.
 			this.list_player_score_board[this._gameManagerScript.targetScore.playerCount - 1].SetActive(false);
@@ -1463,16 +1463,16 @@ public class TargetPlayManager2 : MonoBehaviour
 		}
 	}
 
-	private void HoleInTargetBright(int bightNum)
+	private void HoleInTargetBright(int brightNum)
 	{
-		if (bightNum == -1)
+		if (brightNum == -1)
 		{
 			for (int i = 0; i < this.listTarget.Count; i++)
 			{
 				this.listTarget[i].SetActive(true);
 			}
 		}
-		else if (bightNum == -2)
+		else if (brightNum == -2)
 		{
 			for (int j = 0; j < this.listTarget.Count; j++)
 			{
@@ -1483,7 +1483,7 @@ public class TargetPlayManager2 : MonoBehaviour
 		{
 			for (int k = 0; k < this.listTarget.Count; k++)
 			{
-				if (k == bightNum)
+				if (k == brightNum)
 				{
 					this.listTarget[k].SetActive(true);
 				}
