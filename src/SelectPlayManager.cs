@@ -58,7 +58,7 @@ public class SelectPlayManager : MonoBehaviour {
 		waitLoading.transform.SetParent(GameObject.Find("Canvas").transform);
 		waitLoading.transform.localPosition = Vector3.zero;
 
-		// The angle is loaded before the sensor lookup so that line 68 can push the saved
+		// The angle is loaded before the sensor lookup so that the lookup below can push the saved
 		// calibration into the sensor.
 		LoadAngle();
 	
